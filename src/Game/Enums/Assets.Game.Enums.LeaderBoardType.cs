@@ -1,0 +1,7 @@
+namespace Assets.Game.Enums
+{
+	public enum LeaderBoardType
+	{
+		Points
+	}
+}

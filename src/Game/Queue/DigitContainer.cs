@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using Assets.Game.Enviroments;
+using Assets.Game.Particles;
+using Assets.Game.Tools;
+using UnityEngine;
+
+namespace Assets.Game.Queue
+{
+    /// <summary>
+    /// Fixed pool of floating score digits built from the child objects.
+    /// </summary>
+    public class DigitContainer : MonoBehaviour
+    {
+        public static DigitContainer Instanse;
+
+        List<Digit> _digits = new List<Digit>();
+
+        void Start()
+        {
+            Instanse = this;
+
+            // Collects children only once, so a repeated Start does not add duplicates.
+            if (_digits.Count == 0)
+                foreach (Transform child in gameObject.transform)
+                {
+                    var particle = child.GetComponent<Digit>();
+
+                    particle.gameObject.SetActive(false);
+                    _digits.Add(particle);
+                }
+        }
+
+        public void OnBeginStage()
+        {
+            // Refreshed per stage so digits use the font of the current language.
+            var font = TranslateHelper.GetCurrentFont();
+
+            for (int i = 0; i < _digits.Count; i++)
+            {
+                _digits[i].SetCurrentFont(font);
+            }
+        }
+
+        public void AppendDigit(Vector2 pos, string score, Color color)
+        {
+            for (var i = 0; i < _digits.Count; i++)
+            {
+                var debri = _digits[i];
+
+                // Takes the first inactive digit; when all are busy, the score is not shown.
+                if (debri.gameObject.activeSelf) continue;
+
+                debri.gameObject.SetActive(true);
+                debri.SetScore(pos, score,color);
+
+                return;
+            }
+        }
+    }
+}
