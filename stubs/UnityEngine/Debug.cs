@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Debug (Unity engine): writes the game's log lines to the console.
+// Stand-in for UnityEngine.Debug (Unity engine): writes the game's log lines to the console and raises Application.logMessageReceived.
 using System;
 
 namespace UnityEngine
@@ -24,6 +24,9 @@ namespace UnityEngine
         {
             string text = message == null ? "Null" : message.ToString();
             Console.WriteLine(type == LogType.Log ? text : "[" + type + "] " + text);
+            Exception exception = message as Exception;
+            Application.Log(exception != null ? exception.GetType().Name + ": " + exception.Message : text,
+                exception != null ? exception.StackTrace ?? string.Empty : Environment.StackTrace, type);
         }
     }
 }

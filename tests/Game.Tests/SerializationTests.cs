@@ -63,10 +63,17 @@ namespace Game.Tests
             byte[] bytes = SerializeHelper.Serialize(Upgrades());
             int oneRow = (bytes.Length - 5) / 2;
 
-            // Cut after the first row's index 4: the rest of the row is missing and reads as 0.
+            // Cut after the first row's index 4: the rest of the row is missing and reads as 0,
+            // and CheckErrors logs the indices it did not find.
             byte[] cut = new byte[5 + 5 * 5];
             Array.Copy(bytes, cut, cut.Length);
-            List<UpgradeContract> read = SerializeHelper.DeSerialize<UpgradeContract>(cut);
+            var logged = new List<string>();
+            UnityEngine.Application.LogCallback onLog = (text, stack, type) => logged.Add(type + " " + text);
+            UnityEngine.Application.logMessageReceived += onLog;
+            List<UpgradeContract> read;
+            try { read = SerializeHelper.DeSerialize<UpgradeContract>(cut); }
+            finally { UnityEngine.Application.logMessageReceived -= onLog; }
+            Assert.Equal(new[] { "Error Type UpgradeContract does not contains properties 5, 6, 7, 8, 9, 0, 1, 2, 3, 4, " }, logged);
             Assert.Equal(2, read.Count);
             Assert.Equal(1.5f, read[0].PuzzleCristallPrice);
             Assert.Equal(0, read[0].TokenPrice);
