@@ -670,7 +670,7 @@ public class BallContainer : MonoBehaviour
         return CreateBall(pos, _tr, state, specState, types, index);
     }
 
-    public Ball CreateBall(Vector3 pos, Transform parent, BallState state, SpecState specState, int[] types, int index, bool isForceDark = false)
+    public Ball CreateBall(Vector3 pos, Transform parent, BallState state, SpecState specState, int[] types = null, int index = 0, bool isForceDark = false)
     {
         int type;
         if (isForceDark)

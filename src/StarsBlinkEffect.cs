@@ -4,10 +4,9 @@ using System.Collections.Generic;
 using Assets.Game.Enums;
 using Assets.Game.Quests.Controls;
 using Assets.Game.Tools;
-using Assets.Game.UI.Controls.Extentions;
 using Assets.Game.UI.Frames;
 using Assets.GameIntegration.Access;
-using Assets.Scripts.Core.Prefs;
+using Assets.Game.Core.Prefs.DataContracts;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -37,9 +36,9 @@ public class StarsBlinkEffect : MonoBehaviour
 
     #endregion
 
-    private SecureValue<int> _coins = new SecureValue<int>(0);
-    private SecureValue<int> _additionalCoins = new SecureValue<int>(0);
-    private SecureValue<int> _cristallsCount = new SecureValue<int>(0);
+    private ObscuredValue<int> _coins = new ObscuredValue<int>(0);
+    private ObscuredValue<int> _additionalCoins = new ObscuredValue<int>(0);
+    private ObscuredValue<int> _cristallsCount = new ObscuredValue<int>(0);
 
     [Tooltip("Сколько звезд (результат)")]
     private int _result = 2;

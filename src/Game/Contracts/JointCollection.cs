@@ -231,7 +231,7 @@ namespace Assets.Game.Contracts
         /// false only the id is recorded and the spring stays as it was, for a link owned by the
         /// other ball's spring.
         /// </summary>
-        public bool AppendJoint(Ball ball, Rigidbody2D ballRb, bool appendBallJoint)
+        public bool AppendJoint(Ball ball, Rigidbody2D ballRb, bool appendBallJoint = false)
         {
             var free = GetFirstPosition(-1);
             if (free == -1)

@@ -1,10 +1,13 @@
 namespace Assets.Game.Enums
 {
 	/// <summary>
-	/// Byte-backed; discount entries start at 14, after every base item.
+	/// Byte-backed; discount entries start at 15, after every base item. None is 0, the default
+	/// of a deal that sells no in-app product; stored values use the names, so they keep their
+	/// meaning.
 	/// </summary>
 	public enum PurchaseType : byte
 	{
+		None,
 		freebombs,
 		disableads,
 		bombpack5,

@@ -11,6 +11,7 @@ namespace Assets.Game.Enums
 		None = 3,
 		Multy = 4,
 		SpecBomb = 5,
-		SpecElectro = 6
+		SpecElectro = 6,
+		Teleport = 7
 	}
 }

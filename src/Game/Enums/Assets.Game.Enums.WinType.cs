@@ -16,6 +16,10 @@ namespace Assets.Game.Enums
 		/// <summary>
 		/// Max is 11, the count of entries before it, not a phrase itself.
 		/// </summary>
-		Max
+		Max,
+		GOOD,
+		C_GOOD_WORK,
+		MAX_SCORE,
+		AMBITIOUS
 	}
 }

@@ -1,4 +1,6 @@
 using System;
+using Assets.GameIntegration.Serialization;
+using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace Assets.Game.Enviroments
 {
@@ -6,13 +8,24 @@ namespace Assets.Game.Enviroments
     /// A shuffled-bag style chance: within each window of maxPercent tries, exactly percent
     /// succeed. With 30/100, after 100 tries, 30 have come up true.
     /// </summary>
-    public class RandomPercent
+    public class RandomPercent : ISerialize
     {
         private int _percent;
         private int _goodTries;
 
         private int _maxPercent;
         private int _allTries;
+
+        /// <summary>
+        /// The seed given to SetSeed and the draws taken from _rnd since, so Read can rebuild the
+        /// generator where it stopped.
+        /// </summary>
+        private int _seed;
+        private int _nextCount;
+
+        public RandomPercent()
+        {
+        }
 
         public RandomPercent(int percent)
             : this(percent, 100)
@@ -30,6 +43,8 @@ namespace Assets.Game.Enviroments
         public RandomPercent SetSeed(int seed)
         {
             _rnd = new Random(seed);
+            _seed = seed;
+            _nextCount = 0;
             return this;
         }
 
@@ -68,6 +83,7 @@ namespace Assets.Game.Enviroments
             float chance = (float)(_percent - _goodTries) / (_maxPercent - _allTries);
             _allTries++;
 
+            _nextCount++;
             if (_rnd.Next(0, _maxPercent) < chance * _maxPercent)
             {
                 _goodTries++;
@@ -75,6 +91,52 @@ namespace Assets.Game.Enviroments
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// The state saved under key if there is one, else a new seeded roll.
+        /// </summary>
+        public static RandomPercent ReadFromPrefs(string key, int seed, int percent, int maxPercent)
+        {
+            byte[] bytes = ObscuredPrefs.GetByteArray(key);
+            if (bytes.Length > 0)
+            {
+                return SerializeHelper.DeSerializeOne<RandomPercent>(bytes);
+            }
+            return new RandomPercent(percent, maxPercent).SetSeed(seed);
+        }
+
+        /// <summary>
+        /// Keys 0 to 5 must stay aligned with Read to keep existing saves readable.
+        /// </summary>
+        public void Write(IPropertyWriter writer)
+        {
+            writer.Write(0, _percent);
+            writer.Write(1, _goodTries);
+            writer.Write(2, _maxPercent);
+            writer.Write(3, _allTries);
+            writer.Write(4, _seed);
+            writer.Write(5, _nextCount);
+        }
+
+        /// <summary>
+        /// Rebuilds the seeded generator and replays its draws, so the rolls go on as before the
+        /// save.
+        /// </summary>
+        public void Read(IPropertyReader reader)
+        {
+            _percent = reader.ReadInt(0);
+            _goodTries = reader.ReadInt(1);
+            _maxPercent = reader.ReadInt(2);
+            _allTries = reader.ReadInt(3);
+            _seed = reader.ReadInt(4);
+            _nextCount = reader.ReadInt(5);
+
+            _rnd = new Random(_seed);
+            for (int i = 0; i < _nextCount; i++)
+            {
+                _rnd.Next(0, _maxPercent);
+            }
         }
     }
 }

@@ -12,8 +12,8 @@ namespace Assets.Game.Quests
     {
         public override SpecState GetPotionType()
         {
-            // First rate-us quest grants a rainbow, later ones a teleport.
-            return Index == 0 ? SpecState.Rainbow : SpecState.Teleport;
+            // First rate-us quest grants a rainbow (multicolour) ball, later ones a teleport.
+            return Index == 0 ? SpecState.Multy : SpecState.Teleport;
         }
 
         public override int CalcPoints()

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Game.Enviroments;
-using Assets.Game.Particles;
 using Assets.Game.Tools;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.Game.Contracts;
-using Assets.Game.Controllers;
 using Assets.Game.Contracts.Serialize;
 using Assets.Game.Enviroments;
 using Assets.Game.Enums;
@@ -476,7 +475,7 @@ namespace Assets.Game.Queue
                 isVisibleMoney = true;
             }
             
-            Ball nextBall = BallContainer.Instanse.CreateBall(pos, _tr, BallState.Queue, SpecState.Simple, isVisibleMoney: isVisibleMoney);
+            Ball nextBall = BallContainer.Instanse.CreateBall(pos, _tr, BallState.Queue, SpecState.Simple, isForceDark: isVisibleMoney);
             nextBall.SetLayer(LayerType.Queue);
             _queue.Add(nextBall);
         }

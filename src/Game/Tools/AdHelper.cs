@@ -87,7 +87,7 @@ namespace Assets.Game.Tools
             return false;
         }
 
-        public static void LoadRewardedVideo(Price[] rewardedPrices)
+        public static void LoadRewardedVideo(params Price[] rewardedPrices)
         {
             VideoAd.LoadNext(rewardedPrices);
         }

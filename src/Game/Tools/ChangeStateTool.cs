@@ -10,7 +10,6 @@ using Assets.Game.Machines;
 using Assets.Game.UI.Controls;
 using Assets.GameIntegration;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB;
-using Assets.Resources.Scripts.Assets.Game.Services;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB.DataContracts;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Assets.Game.Contracts.Infos;
-using Assets.Game.Contracts.Prefs;
 using Assets.Game.Contracts.Serialize;
 using Assets.Game.Core;
 using Assets.Game.Core.Prefs;
@@ -808,7 +807,7 @@ namespace Assets.Game.Tools
             return GetSkillValue(type, PokemonTool.UpgradeLevel.GetValue(type));
         }
 
-        public static string GetSkillValueString(PokemonType type, int level, bool isCurrentLevel)
+        public static string GetSkillValueString(PokemonType type, int level, bool isCurrentLevel = true)
         {
             string value = string.Empty;
             switch (type)

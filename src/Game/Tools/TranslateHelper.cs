@@ -5,7 +5,6 @@ using Assets.GameIntegration.GoogleSheets.NeonBallsDB;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB.DataContracts;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums;
 using Assets.Game.Enums;
-using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -1,4 +1,4 @@
-using Assets.Game.Enviroments.CameraShake;
+using static Assets.Game.Enviroments.CameraShake;
 using Assets.Game.Tools;
 using Assets.GameIntegration.Access;
 using TMPro;

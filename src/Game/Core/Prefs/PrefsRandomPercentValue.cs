@@ -1,3 +1,4 @@
+using Assets.Game.Enviroments;
 using Assets.GameIntegration.Serialization;
 using CodeStage.AntiCheat.ObscuredTypes;
 

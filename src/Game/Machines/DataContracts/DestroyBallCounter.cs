@@ -1,5 +1,4 @@
 using Assets.Game.Quests;
-using Assets.GameIntegration.GoogleSheets.DTO;
 
 namespace Assets.Game.Machines.DataContracts
 {

@@ -1,6 +1,5 @@
 using System;
 using Assets.Game.Enums;
-using Assets.Game.PortableDBOptimized;
 using Assets.Game.Tools;
 using Assets.Game.UI.Frames;
 using UnityEngine;
@@ -30,7 +29,7 @@ namespace Assets.Game.UI.Controls
             if (_isDocked)
                 return;
 
-            if (Type != DockingType.Normal)
+            if (Type != DockingType.None)
             {
                 var scale = GlobalTool.GetScale();
                 if (scale < 1 || IsForceChange)

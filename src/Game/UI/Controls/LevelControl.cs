@@ -96,7 +96,7 @@ namespace Assets.Game.UI.Controls
             for (int i = 0; i < this._stars.Length; i++)
             {
                 // Star i is lit when starsCount exceeds i, so 2 stars light indexes 0 and 1.
-                this._stars[i].sprite = SpriteAccess.GetSprite(starsCount > i ? SpriteType.Star_1 : SpriteType.StarNotActive);
+                this._stars[i].sprite = SpriteAccess.GetSprite(starsCount > i ? SpriteType.ActiveStar : SpriteType.NotActiveStar);
                 this._stars[i].enabled = starsCount != 0 && isSelected == false;
             }
             // Rotates the frame by 0, 45, 90 or 135 degrees as levelIndex cycles mod 4.

@@ -6,8 +6,7 @@ using Assets.GameIntegration;
 using Assets.GameIntegration.Access;
 using Assets.GameIntegration.Access.Enums;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums;
-using Assets.Scripts.Core.Prefs;
-using DG.Tweening;
+using Assets.Game.Core.Prefs.DataContracts;
 using System;
 using TMPro;
 using UnityEngine;
@@ -58,8 +57,8 @@ namespace Assets.Game.UI.Controls
         /// Score and MaxScore are floats, so Score / MaxScore is the fill fraction; a MaxScore of 0
         /// yields NaN or infinity rather than an exception.
         /// </summary>
-        private SecureValue<float> Score = new SecureValue<float>(0);
-        private SecureValue<float> MaxScore = new SecureValue<float>(0);
+        private ObscuredValue<float> Score = new ObscuredValue<float>(0);
+        private ObscuredValue<float> MaxScore = new ObscuredValue<float>(0);
 
         public void SetScore(int score)
         {
@@ -357,7 +356,7 @@ namespace Assets.Game.UI.Controls
                     {
                         if (Seconds <= 10)
                         {
-                            AudioAccess.PlaySound(Enums.SoundType.TimeEndLoop);
+                            AudioAccess.PlaySound(Assets.Game.Enums.SoundType.TimeEndLoop);
                         }
                         RefreshTime();
                     }

@@ -2,7 +2,6 @@ using Assets.Game.Core;
 using Assets.Game.Core.Pooling.Base;
 using Assets.Game.Enums;
 using Assets.Game.UI.Frames;
-using Assets.Game.UI.MonoBehaviors;
 using Assets.GameIntegration.Access;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB.DataContracts;

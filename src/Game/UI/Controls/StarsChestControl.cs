@@ -1,12 +1,9 @@
-using Assets.Game.Contracts.Rules;
 using Assets.Game.Core;
 using Assets.Game.Core.Pooling;
-using Assets.Game.Core.Pooling.Intreface;
 using Assets.Game.Enums;
 using Assets.Game.Quests;
 using Assets.Game.Tools;
 using Assets.Game.UI.Animations;
-using Assets.Game.UI.Animations.Base.Enums;
 using Assets.Game.UI.Controls.Pokemons;
 using Assets.Game.UI.Controls.Pokemons.Events;
 using Assets.Game.UI.Frames;

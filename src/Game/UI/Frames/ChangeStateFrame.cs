@@ -1,4 +1,5 @@
 using System;
+using Assets.Game.Core;
 using Assets.Game.Tools;
 using Assets.Game.UI.Frames.Base;
 using TMPro;

@@ -1,5 +1,4 @@
 using Assets.Game.Contracts;
-using Assets.Game.Contracts.Rules;
 using Assets.Game.Core;
 using Assets.Game.Enums;
 using Assets.Game.Queue;

@@ -183,16 +183,16 @@ namespace Assets.Game.UI.Frames
             // The sapphire skill bonus is shown as "base+bonus" but GetGift adds only the base
             // sapphires.
             if (GetSaphiresCount(giftDay) > 0 ||
-                PokemonTool.GetCurrentLevelSkillValue(GoogleSheets.NeonBallsDB.Enums.PokemonType.GiftSapphires) > 0)
+                PokemonTool.GetCurrentLevelSkillValue(Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.PokemonType.GiftSapphires) > 0)
             {
                 if (GetSaphiresCount(giftDay) > 0)
                 {
-                    if (PokemonTool.GetCurrentLevelSkillValue(GoogleSheets.NeonBallsDB.Enums.PokemonType.GiftSapphires) >
+                    if (PokemonTool.GetCurrentLevelSkillValue(Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.PokemonType.GiftSapphires) >
                         0)
                     {
                         result += CurrencyTool.GetCurrencyString(CurrencyType.Sapphire,
                             GetSaphiresCount(giftDay).ToString() + "+" +
-                            PokemonTool.GetCurrentLevelSkillValue(GoogleSheets.NeonBallsDB.Enums.PokemonType
+                            PokemonTool.GetCurrentLevelSkillValue(Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.PokemonType
                                 .GiftSapphires).ToString(), CurrencyDockingType.Left)+" ";
                     }
                     else
@@ -200,10 +200,10 @@ namespace Assets.Game.UI.Frames
                         result += CurrencyTool.GetCurrencyString(CurrencyType.Sapphire, GetSaphiresCount(giftDay), CurrencyDockingType.Left) +" ";
                     }
                 }
-                else if (PokemonTool.GetCurrentLevelSkillValue(GoogleSheets.NeonBallsDB.Enums.PokemonType
+                else if (PokemonTool.GetCurrentLevelSkillValue(Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.PokemonType
                         .GiftSapphires) > 0)
                 {
-                    result += CurrencyTool.GetCurrencyString(CurrencyType.Sapphire, PokemonTool.GetCurrentLevelSkillValue(GoogleSheets.NeonBallsDB.Enums.PokemonType.GiftSapphires), CurrencyDockingType.Left)+" ";
+                    result += CurrencyTool.GetCurrencyString(CurrencyType.Sapphire, PokemonTool.GetCurrentLevelSkillValue(Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.PokemonType.GiftSapphires), CurrencyDockingType.Left)+" ";
                 }
             }
 
@@ -239,7 +239,7 @@ namespace Assets.Game.UI.Frames
 
             // Integer percent with truncation: 1500 coins at 15 gives 225, at 1 gives 15, 501 at 1
             // would give 5.
-            return val * PokemonTool.GetCurrentLevelSkillValue(GoogleSheets.NeonBallsDB.Enums.PokemonType.GiftCoins)/100;
+            return val * PokemonTool.GetCurrentLevelSkillValue(Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.PokemonType.GiftCoins)/100;
         }
 
         private int GetGiftCoinsCount(int giftDay)

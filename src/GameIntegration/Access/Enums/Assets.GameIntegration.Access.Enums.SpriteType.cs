@@ -104,6 +104,8 @@ namespace Assets.GameIntegration.Access.Enums
 		SilverChest_3,
 		SilverChest_Disabled,
 		StarDisabled,
-		StarEnabled
+		StarEnabled,
+		PokemonArea,
+		Questionable
 	}
 }

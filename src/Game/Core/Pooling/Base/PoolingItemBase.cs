@@ -1,5 +1,4 @@
 using Assets.GameIntegration.Access.Enums;
-using Assets.GameIntegration.Utilities.Helpers.UI;
 using UnityEngine;
 
 namespace Assets.Game.Core.Pooling.Base

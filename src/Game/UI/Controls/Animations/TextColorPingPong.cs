@@ -57,7 +57,7 @@ namespace Assets.Game.UI.Controls.Animations
         /// starts after 0.2 s and stops 0.7 s from now. A call while already playing is ignored and
         /// does not extend the window.
         /// </summary>
-        public void Play(int time, int delay = 0)
+        public void Play(int time = 500, int delay = 0)
         {
             if (enabled)
                 return;

@@ -8,7 +8,6 @@ using Assets.Game.UI.Frames;
 using Assets.Game.UI.Frames.Base;
 using Assets.GameIntegration.Access;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums;
-using Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.Objects;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -115,7 +114,7 @@ namespace Assets.Game.UI.Controls.Pokemons
                 AudioAccess.PlaySound(SoundType.CardStop, false);
                 PokemonStockItemInfo info = _chestItems[i];
                 // A reward with no creature type is a currency reward.
-                if (info.Type == Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.PokemonType.NONE) item.SetCurrency(_affilation, info.GetPrice);
+                if (info.Type == Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.PokemonType.None) item.SetCurrency(_affilation, info.GetPrice);
                 else item.SetPokemon(_affilation, info);
                 return true;
             }

@@ -17,8 +17,6 @@ using Assets.GameIntegration.Access.Enums;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB.DataContracts;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums;
-using Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.Objects;
-using Assets.GameIntegration.BriderelSDK.BriderelLogService;
 
 namespace Assets.Game.UI.Controls.Pokemons
 {

@@ -5,14 +5,9 @@ using UnityEngine.UI;
 
 using TMPro;
 
-using Assets.Game.Commands;
-using Assets.Game.Commands.Core;
-using Assets.Game.Commands.DataContracts;
-using Assets.Game.Commands.Drawing;
 using Assets.Game.Contracts.Infos;
 using Assets.Game.Core;
 using Assets.Game.Core.Pooling.Base;
-using Assets.Game.Domains;
 using Assets.Game.Machines;
 using Assets.Game.Tools;
 using Assets.Game.UI.Controls.Enums;
@@ -21,7 +16,6 @@ using Assets.GameIntegration.Access;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB.DataContracts;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums;
-using Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.Objects;
 
 namespace Assets.Game.UI.Controls.Pokemons {
     /// <summary>
@@ -170,7 +164,7 @@ namespace Assets.Game.UI.Controls.Pokemons {
             // Tiles come from a pool, so every part is reset first so nothing from an earlier deal
             // stays visible.
             DisableAll();
-            if (info.Type == Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.PokemonType.NONE) {
+            if (info.Type == Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.PokemonType.None) {
                 if (info.Purchase != Assets.Game.Enums.PurchaseType.None)
                 {
                     _stockItemType = StockItemType.Purchases;

@@ -1,7 +1,6 @@
 using System;
 using Assets.Game.Core;
 using Assets.Game.Core.Pooling.Base;
-using Assets.Game.Domains;
 using Assets.Game.Tools;
 using Assets.GameIntegration.Access;
 using TMPro;

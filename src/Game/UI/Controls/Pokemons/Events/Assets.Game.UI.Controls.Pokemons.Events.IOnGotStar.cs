@@ -1,4 +1,3 @@
-using Assets.Game.UI.Controls.Pokemons.Base;
 
 namespace Assets.Game.UI.Controls.Pokemons.Events
 {
