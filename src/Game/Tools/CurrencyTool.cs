@@ -213,8 +213,6 @@ namespace Assets.Game.Tools
             }
             if (withColor)
             {
-                // GetColor throws for types it has no colour for, so colouring an unsupported type
-                // such as Real fails here.
                 text += $"<color={GlobalTool.ConvertToHex(GetColor(type))}>{value}</color>";
             }
             else
@@ -288,7 +286,7 @@ namespace Assets.Game.Tools
         }
 
         /// <summary>
-        /// None has its own colour; any type outside the listed cases throws NotSupportedException.
+        /// None has its own colour; the boosters and real-money prices, which have none, are white.
         /// </summary>
         public static Color GetColor(CurrencyType type)
         {
@@ -311,7 +309,7 @@ namespace Assets.Game.Tools
                 case CurrencyType.Hearts:
                     return GlobalTool.ConvertToColor(230, 35, 78);
                 default:
-                    throw new NotSupportedException(type.ToString());
+                    return Color.white;
             }
         }
     }

@@ -28,7 +28,7 @@ namespace UnityEngine.Events
         {
             foreach (KeyValuePair<Object, MethodInfo> listener in persistent.ToArray())
             {
-                Call(() => listener.Value.Invoke(listener.Key, args));
+                Call(() => listener.Value.Invoke(listener.Key, listener.Value.GetParameters().Length == 0 ? null : args));
             }
             foreach (Delegate call in runtime.ToArray())
             {
@@ -66,6 +66,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) { runtime.Add(call); }
         public void AddPersistentListener(UnityAction<T0> call) { AddPersistent(call); }
+        public void AddPersistentListener(UnityAction call) { AddPersistent(call); }
         public void Invoke(T0 arg0) { Raise(arg0); }
     }
 }

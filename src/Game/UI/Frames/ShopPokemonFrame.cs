@@ -34,6 +34,7 @@ namespace Assets.Game.UI.Frames
         /// coins, tokens.
         /// </summary>
         private SimpleGamePooling<PokemonStockItem>[] _sections;
+        private bool _isStoreConnected;
 
         protected override void OnFrameBegin()
         {
@@ -52,9 +53,22 @@ namespace Assets.Game.UI.Frames
             return pooling;
         }
 
+        private void Update()
+        {
+            // Real-money tiles wait for the store; once it has connected they show their prices.
+            if (!_isStoreConnected && PurchaseHelper.IsConnected)
+            {
+                _isStoreConnected = true;
+                RefreshDeals();
+            }
+        }
+
         protected override void OnFrameRefresh()
         {
             Instance = this;
+            if (!PurchaseHelper.IsConnected)
+                PurchaseHelper.OpenStore();
+
             BuyFrame.gameObject.SetActive(false);
             RefreshAction.gameObject.SetActive(false);
             RefreshDeals();
@@ -85,9 +99,7 @@ namespace Assets.Game.UI.Frames
 
         private void Fill(SimpleGamePooling<PokemonStockItem> pooling, List<PokemonStockItemInfo> items)
         {
-            for (int i = pooling.ActiveArray.Count - 1; i >= 0; i--)
-                pooling.ActiveArray[i].DestroyItem();
-
+            pooling.DestroyAll();
             for (int i = 0; i < items.Count; i++)
                 pooling.Create().SetStockItem(items[i]);
         }

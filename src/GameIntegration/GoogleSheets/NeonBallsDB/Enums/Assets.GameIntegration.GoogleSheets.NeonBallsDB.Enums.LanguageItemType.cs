@@ -188,6 +188,14 @@ namespace Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums
 		Pokemon_NotFounded,
 		Pokemon_CurrentLevel,
 		Pokemon_NextLevel,
-		Pokemon_FoundedPokemon
+		Pokemon_FoundedPokemon,
+		/// <summary>
+		/// The WinType names StarsBlinkEffect.GetStarText looks up as text keys; appended here so
+		/// that every name it can pick has a row.
+		/// </summary>
+		GOOD,
+		C_GOOD_WORK,
+		MAX_SCORE,
+		AMBITIOUS
 	}
 }
