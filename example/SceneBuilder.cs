@@ -149,7 +149,11 @@ namespace Example
             queue.Launcher = Add<LaserBeam>(launcher);
             queue.Launcher.GameCamera = gameCamera;
             for (int i = 0; i < 4; i++)
-                Child("Line" + i, launcher.transform, 0, 0).gameObject.AddComponent<LineRenderer>();
+            {
+                var line = Child("Line" + i, launcher.transform, 0, 0).gameObject;
+                line.AddComponent<LineRenderer>();
+                line.SetActive(false);
+            }
             queue.Launcher.AimText = Text("AimText", hud);
             queue.SwitchCountText = Text("SwitchCountText", hud);
             queue.SwitchNotExistsAnimation = Add<TextColorPingPong>(queue.SwitchCountText.gameObject);
@@ -346,7 +350,7 @@ namespace Example
             animation.PoseTo = Child("PoseTo", animation.transform, 0, 0);
             animation.Buttons = new BombButton[3];
             animation.PosesFrom = new Transform[3];
-            var boosters = new[] { SpecState.SpecBomb, SpecState.SpecElectro, SpecState.Multy };
+            var boosters = new[] { SpecState.Bomb, SpecState.Electro, SpecState.Multy };
             for (int i = 0; i < 3; i++)
             {
                 var booster = Button(boosters[i] + "Button", animation.transform);
@@ -432,7 +436,9 @@ namespace Example
 
             var shop = Frame<ShopPokemonFrame>(t, "ShopPokemonFrame", "RefreshButton", "MenuButton", "BackButton");
             shop.BuyFrame = Add<BuyControl>(Node("BuyFrame", shop.transform, false));
+            ((RectTransform)shop.BuyFrame.transform).sizeDelta = new Vector2(480, 854);
             shop.RefreshAction = Add<RefreshActionControl>(Node("RefreshAction", shop.transform, false));
+            ((RectTransform)shop.RefreshAction.transform).sizeDelta = new Vector2(480, 854);
             shop.Content = Node("Content", shop.transform).transform as RectTransform;
             shop.PokemonDealsContent = Section(shop.Content, "PokemonDeals", 0);
             shop.CristallsContent = Section(shop.Content, "Cristalls", -400);

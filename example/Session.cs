@@ -123,8 +123,15 @@ namespace Example
             var button = target.GetComponent<Button>();
             if (button != null)
             {
+                // A tap: the mouse goes down and up on the button; the button reacts as the mouse
+                // goes up, before the scripts' Update of that frame.
+                var screen = Camera.main.WorldToScreenPoint(target.position);
+                Input.SetMouse(screen, true);
+                Frame();
+                Input.SetMouse(screen, false);
                 if (button.interactable) button.onClick.Invoke();
                 else _out.WriteLine("not clickable: " + path);
+                Frame();
                 return;
             }
             var handler = target.GetComponent<IPointerClickHandler>();
@@ -259,6 +266,13 @@ namespace Example
             }
             foreach (var row in rows.Reverse())
                 yield return "    row y=" + row.Key + ": " + string.Join(" ", row.Value);
+            var bar = BallContainer.Instanse.PointBar;
+            yield return "    stars lit: " + bar.Stars.Count(s => s.sprite != null && s.sprite.name == "StarEnabled");
+            foreach (var digit in Assets.Game.Queue.DigitContainer.Instanse.GetComponentsInChildren<TextMeshPro>())
+                yield return "    floating score: " + digit.text;
+            var laser = Assets.Game.Queue.QueueBoard.Instanse.Launcher.GetComponentsInChildren<LineRenderer>()
+                .Select(l => (int)camera.WorldToScreenPoint(l.GetPosition(1)).x + "," + (int)camera.WorldToScreenPoint(l.GetPosition(1)).y).ToArray();
+            if (laser.Length > 0) yield return "    laser to: " + string.Join(" -> ", laser);
             yield return "    launcher: " + (current ?? "empty") + "; next: " + string.Join(", ", queue);
         }
 

@@ -349,24 +349,29 @@ namespace UnityEngine
             return hits.ToArray();
         }
 
+        /// <summary>
+        /// Where a ray enters a collider. A ray that starts inside hits at once; one that starts on
+        /// the edge and leaves, as a ray bounced off a wall does, misses.
+        /// </summary>
         private static bool Ray(Collider2D collider, Vector2 origin, Vector2 dir, out float t)
         {
+            const float Edge = 1E-03f;
             t = 0f;
             Vector2 local = origin - collider.Center;
             CircleCollider2D circle = collider as CircleCollider2D;
             if (circle != null)
             {
                 float r = circle.WorldRadius;
-                float c = Vector2.Dot(local, local) - r * r;
-                if (c <= 0f) return true;
                 float b = Vector2.Dot(local, dir);
-                float disc = b * b - c;
-                if (b > 0f || disc < 0f) return false;
-                t = -b - (float)Math.Sqrt(disc);
+                float disc = b * b - (Vector2.Dot(local, local) - r * r);
+                if (disc < 0f) return false;
+                float enter = -b - (float)Math.Sqrt(disc), leave = -b + (float)Math.Sqrt(disc);
+                if (leave <= Edge) return false;
+                t = Math.Max(0f, enter);
                 return true;
             }
             Vector2 half = collider.HalfSize;
-            float tMin = 0f, tMax = float.MaxValue;
+            float tMin = float.MinValue, tMax = float.MaxValue;
             for (int axis = 0; axis < 2; axis++)
             {
                 float o = axis == 0 ? local.x : local.y, d = axis == 0 ? dir.x : dir.y, hh = axis == 0 ? half.x : half.y;
@@ -378,9 +383,9 @@ namespace UnityEngine
                 float t1 = (-hh - o) / d, t2 = (hh - o) / d;
                 tMin = Math.Max(tMin, Math.Min(t1, t2));
                 tMax = Math.Min(tMax, Math.Max(t1, t2));
-                if (tMin > tMax) return false;
             }
-            t = tMin;
+            if (tMin > tMax || tMax <= Edge) return false;
+            t = Math.Max(0f, tMin);
             return true;
         }
     }

@@ -186,7 +186,7 @@ namespace Assets.Game.Contracts
             while (i < BallCollection.Balls.Length)
             {
                 Ball ball = BallCollection.Balls[i];
-                if (!(ball == null) && ball.SpecState != SpecState.None && !ball.IsKinematic)
+                if (!(ball == null) && ball.SpecState != SpecState.Simple && !ball.IsKinematic)
                 {
                     ball.State = BallState.Dead;
                 }
@@ -220,7 +220,7 @@ namespace Assets.Game.Contracts
             for (int i = 0; i < BallCollection.Balls.Length; i++)
             {
                 Ball ball = BallCollection.Balls[i];
-                if (!(ball == null) && ball.SpecState != SpecState.None && ball.SpecState != SpecState.Multy && !ball.IsKinematic)
+                if (!(ball == null) && ball.SpecState != SpecState.Simple && ball.SpecState != SpecState.Multy && !ball.IsKinematic)
                 {
                     return true;
                 }
@@ -238,7 +238,7 @@ namespace Assets.Game.Contracts
             for (int i = 0; i < BallCollection.Balls.Length; i++)
             {
                 Ball ball = BallCollection.Balls[i];
-                if (!(ball == null) && ball.SpecState != SpecState.None && ball.SpecState != SpecState.Multy)
+                if (!(ball == null) && ball.SpecState != SpecState.Simple && ball.SpecState != SpecState.Multy)
                 {
                     BallCollection.Balls[i].CheckState();
                     flag = true;

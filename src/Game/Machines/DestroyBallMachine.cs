@@ -58,7 +58,7 @@ namespace Assets.Game.Machines
             var ball = BallCollection.GetRandomBall();
             // Only plain in-game, non-kinematic balls of type 0 to 6 can be upgraded. The search
             // gives up after 11 failed picks, so an award can silently not happen.
-            while (ball == null || ball.State != BallState.Game || ball.IsKinematic || ball.SpecState != SpecState.None || ball.TypeId > 6)
+            while (ball == null || ball.State != BallState.Game || ball.IsKinematic || ball.SpecState != SpecState.Simple || ball.TypeId > 6)
             {
                 ball = BallCollection.GetRandomBall();
                 flag++;
@@ -167,7 +167,7 @@ namespace Assets.Game.Machines
 
                 Counter.OnBallsDestroyed(colideBall.TypeId, count);
 
-                if (state == SpecState.None)
+                if (state == SpecState.Simple)
                     QuestPrefs.GetQuestsState().OnMaxChainChanged(count);
 
                 if (state == SpecState.Bomb || state == SpecState.SpecBomb)
@@ -192,7 +192,7 @@ namespace Assets.Game.Machines
                         AudioAccess.PlaySound(SoundType.ElectroBoom); break;
                 }
 
-                if (state == SpecState.None)
+                if (state == SpecState.Simple)
                 {
                     // Chain size awards: exactly 4 gives a bomb, 5 gives an electro, and 6 or more
                     // shows the boom button, falling back to an electro.
