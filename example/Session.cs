@@ -71,6 +71,12 @@ namespace Example
                 case "click":
                     Click(words[1], words.Length > 3 ? Point(words, 2) : (Vector3?)null);
                     break;
+                case "slide":
+                    Find(words[1]).GetComponent<Slider>().value = float.Parse(words[2], CultureInfo.InvariantCulture);
+                    break;
+                case "type":
+                    Find(words[1]).GetComponent<InputField>().text = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries)[2];
+                    break;
                 case "press":
                     Input.SetMouse(Point(words, 1), true);
                     break;
