@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Assets.Game.Contracts.Infos;
+using Assets.Game.Enums;
 using Assets.Game.Quests;
 using Assets.Game.Tools;
 using Assets.Game.UI.Controls;
@@ -80,7 +81,7 @@ namespace Assets.Game.Contracts.Serialize
             }
 
             GamePrefs.SetLevels(levels);
-            ObscuredPrefs.SetInt("CurrentHearts", info.CurrentHearts);
+            CurrencyTool.Currency.SetValue(CurrencyType.Hearts, info.CurrentHearts);
             GamePrefs.SelectedLevel = info.SelectedLevel;
             QuestPrefs.GetQuestsState().Reload();
             ObscuredPrefs.SetInt("QuestsPoints", info.QuestsPoints);
