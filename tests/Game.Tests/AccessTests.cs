@@ -23,13 +23,13 @@ namespace Game.Tests
         /// The one-shot source; nothing public hands it out, as in the game, where only the
         /// speakers hear it.
         /// </summary>
-        private static AudioSource SoundSource()
+        internal static AudioSource SoundSource()
         {
             PropertyInfo property = typeof(AudioAccess).GetProperty("SoundSource", BindingFlags.NonPublic | BindingFlags.Static);
             return (AudioSource)property.GetValue(null);
         }
 
-        private static AudioSource LoopSource(string clipName)
+        internal static AudioSource LoopSource(string clipName)
         {
             return Array.Find(SoundSource().GetComponents<AudioSource>(), s => s.loop && s.clip.name == clipName);
         }

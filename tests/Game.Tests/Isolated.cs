@@ -15,10 +15,12 @@ namespace Game.Tests
     {
         private static readonly string[] Fresh = { "Assembly-CSharp", "Example", "Game.Tests" };
 
-        public static void Run(Type type, string method)
+        /// <param name="samePlayer">true: the previous run's prefs and cloud files, as the same player's next start.</param>
+        public static void Run(Type type, string method, bool samePlayer = false)
         {
             string dir = AppContext.BaseDirectory;
-            string prefs = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+            string prefs = samePlayer ? Path.GetDirectoryName(Environment.GetEnvironmentVariable("GAME_PREFS_FILE"))
+                : Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(prefs);
             Environment.SetEnvironmentVariable("GAME_PREFS_FILE", Path.Combine(prefs, "prefs.json"));
             Environment.SetEnvironmentVariable("GAME_CLOUD_FILE", Path.Combine(prefs, "cloud.dat"));
