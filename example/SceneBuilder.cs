@@ -420,13 +420,20 @@ namespace Example
             pokeballs.NotFoundedPokemons = new PokemonNotFoundedControl[creatures];
             for (int i = 0; i < creatures; i++)
             {
-                pokeballs.Pokemons[i] = Add<PokemonControl>(Node("Pokemon" + i, cards.transform));
+                pokeballs.Pokemons[i] = Card(Node("Pokemon" + i, cards.transform));
                 pokeballs.NotFoundedPokemons[i] = Add<PokemonNotFoundedControl>(Node("NotFounded" + i, cards.transform));
             }
 
             var current = Frame<CurrentPokemonFrame>(t, "CurrentPokemonFrame", "ForceButton", "UpgradeButton", "BackButton");
-            current.Pokemon = Add<PokemonControl>(Node("Pokemon", current.transform));
+            current.Pokemon = Card(Node("Pokemon", current.transform));
+            // A forced upgrade fills the card's own puzzle bar.
+            current.PuzzlesProgressBar = current.Pokemon.PuzzlesProgressBar;
             current.TokenControl = Add<CurrencyControl>(Node("TokenControl", current.transform));
+            // A token counter's currency, as its inspector holds it; SetPokemon then shows the token it needs.
+            current.TokenControl.Type = CurrencyType.Rune0;
+            current.UpgradeParticles = new ParticleSystem[4];
+            for (int i = 0; i < 4; i++)
+                current.UpgradeParticles[i] = Node("UpgradeParticles" + i, current.transform).AddComponent<ParticleSystem>();
             current.ForceButton = Add<ButtonActivateControl>(current.transform.Find("ForceButton").gameObject);
             current.UpgradeButton = Add<ButtonActivateControl>(current.transform.Find("UpgradeButton").gameObject);
 
@@ -453,6 +460,16 @@ namespace Example
 
             Frame<HeartsLossFrame>(t, "HeartsLossFrame", "FreeHeartButton", "RestoreHealthButton", "ExitButton");
             Frame<TutorFrame>(t, "TutorFrame", "NextButton");
+        }
+
+        /// <summary>A creature card with its puzzle bar and its four level tokens.</summary>
+        private static PokemonControl Card(GameObject go)
+        {
+            var card = Add<PokemonControl>(go);
+            card.PuzzlesProgressBar = Add<PuzzlesProgressBar>(Node("PuzzlesProgressBar", go.transform));
+            card.TokensControl = Add<TokensControl>(Node("TokensControl", go.transform));
+            Images("Tokens", card.TokensControl.transform, 4);
+            return card;
         }
 
         private static RectTransform Section(RectTransform content, string name, float y)
