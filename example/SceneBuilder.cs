@@ -207,6 +207,7 @@ namespace Example
             access.Prefabs[(int)PrefabType.GotStarParticlePrefab] = Prefab<GotStarAnimation>(root, "GotStarParticlePrefab");
             var stockItem = Prefab<PokemonStockItem>(root, "PokemonStockItem");
             stockItem.AddComponent<Image>();
+            Text("Menu_Free", stockItem.transform).text = "Free";
             stockItem.AddComponent<Button>().onClick.AddPersistentListener(stockItem.GetComponent<PokemonStockItem>().OnPokemonStokItemClick);
             access.Prefabs[(int)PrefabType.PokemonStockItem] = stockItem;
             access.Prefabs[(int)PrefabType.BonusBalloon] = Prefab<Assets.Game.UI.Behaviours.BonusBalloon>(root, "BonusBalloon");
@@ -440,6 +441,9 @@ namespace Example
             var shop = Frame<ShopPokemonFrame>(t, "ShopPokemonFrame", "RefreshButton", "MenuButton", "BackButton");
             shop.BuyFrame = Add<BuyControl>(Node("BuyFrame", shop.transform, false));
             shop.RefreshAction = Add<RefreshActionControl>(Node("RefreshAction", shop.transform, false));
+            // The dialogs' size: a release outside a dialog closes it.
+            ((RectTransform)shop.BuyFrame.transform).sizeDelta = new Vector2(400, 430);
+            ((RectTransform)shop.RefreshAction.transform).sizeDelta = new Vector2(400, 300);
             shop.Content = Node("Content", shop.transform).transform as RectTransform;
             shop.PokemonDealsContent = Section(shop.Content, "PokemonDeals", 0);
             shop.CristallsContent = Section(shop.Content, "Cristalls", -400);
