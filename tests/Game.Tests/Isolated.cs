@@ -17,11 +17,17 @@ namespace Game.Tests
 
         public static void Run(Type type, string method)
         {
-            string dir = AppContext.BaseDirectory;
             string prefs = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(prefs);
             Environment.SetEnvironmentVariable("GAME_PREFS_FILE", Path.Combine(prefs, "prefs.json"));
             Environment.SetEnvironmentVariable("GAME_CLOUD_FILE", Path.Combine(prefs, "cloud.dat"));
+            Restart(type, method);
+        }
+
+        /// <summary>Runs a test body in another fresh copy on the same prefs file, as the game restarted.</summary>
+        public static void Restart(Type type, string method)
+        {
+            string dir = AppContext.BaseDirectory;
             var context = new GameContext(dir);
             try
             {
