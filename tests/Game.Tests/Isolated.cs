@@ -15,15 +15,19 @@ namespace Game.Tests
     {
         private static readonly string[] Fresh = { "Assembly-CSharp", "Example", "Game.Tests" };
 
-        /// <param name="samePlayer">true: the previous run's prefs and cloud files, as the same player's next start.</param>
-        public static void Run(Type type, string method, bool samePlayer = false)
+        public static void Run(Type type, string method)
         {
-            string dir = AppContext.BaseDirectory;
-            string prefs = samePlayer ? Path.GetDirectoryName(Environment.GetEnvironmentVariable("GAME_PREFS_FILE"))
-                : Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+            string prefs = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(prefs);
             Environment.SetEnvironmentVariable("GAME_PREFS_FILE", Path.Combine(prefs, "prefs.json"));
             Environment.SetEnvironmentVariable("GAME_CLOUD_FILE", Path.Combine(prefs, "cloud.dat"));
+            Restart(type, method);
+        }
+
+        /// <summary>Runs a test body in another fresh copy on the same prefs file, as the game restarted.</summary>
+        public static void Restart(Type type, string method)
+        {
+            string dir = AppContext.BaseDirectory;
             var context = new GameContext(dir);
             try
             {

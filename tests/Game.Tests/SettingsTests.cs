@@ -59,7 +59,7 @@ namespace Game.Tests
         public void SlidersSetTheVolumesTheNextSoundsPlayAtAndTheNextStartKeeps()
         {
             Isolated.Run(typeof(SettingsTests), nameof(SlideTheVolumes));
-            Isolated.Run(typeof(SettingsTests), nameof(VolumesAreBack), true);
+            Isolated.Restart(typeof(SettingsTests), nameof(VolumesAreBack));
         }
 
         private static void SlideTheVolumes()
@@ -89,7 +89,7 @@ namespace Game.Tests
         public void LanguageStartsAsTheDevicesThenThePlayersChoiceReachesEveryLabelAndTheNextStart()
         {
             Isolated.Run(typeof(SettingsTests), nameof(ChooseLanguages));
-            Isolated.Run(typeof(SettingsTests), nameof(LanguageIsBack), true);
+            Isolated.Restart(typeof(SettingsTests), nameof(LanguageIsBack));
         }
 
         private static void ChooseLanguages()
