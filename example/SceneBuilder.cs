@@ -328,6 +328,9 @@ namespace Example
             Node("StarsCountText", levels.HiddenPokemon.transform).AddComponent<Animator>();
             levels.LevelBlockWarningFrame = Frame<LevelBlockWarningFrame>(levels.transform, "LevelBlockWarningFrame", "UnblockButton", "BackButton");
             levels.LevelBlockWarningFrame.gameObject.SetActive(false);
+            // The connecting dots sit inside the connection panel that hides them once connected.
+            levels.LevelBlockWarningFrame.ConnFrame = Node("ConnFrame", levels.LevelBlockWarningFrame.transform, false);
+            levels.LevelBlockWarningFrame.ConnectionText = Text("ConnectionText", levels.LevelBlockWarningFrame.ConnFrame.transform);
             var stars = Add<StarsChestControl>(Node("StarsChest", levels.transform));
             stars.gameObject.AddComponent<Button>();
             Add<ImageAnimation>(stars.gameObject);
@@ -375,6 +378,7 @@ namespace Example
             lose.ShowVideoButton = lose.transform.Find("FreeHeartButton").gameObject;
             Text("LevelText", lose.transform);
             var loseShop = Add<PokemonShopButton>(Node("ShopButton", lose.transform));
+            Add<ImageAnimation>(loseShop.gameObject).Sprites = Sprites("OpenChest", 3);
             loseShop.gameObject.AddComponent<Button>();
 
             var settings = Frame<SettingsFrame>(t, "SettingsFrame", "PolicyButton", "TicketsButton", "MenuButton", "LeaderboardButton", "CloudButton", "LangButton", "LeftButton", "RightButton", "BackButton");
@@ -451,7 +455,9 @@ namespace Example
                 Image("Sold", item.transform);
             }
 
-            Frame<HeartsLossFrame>(t, "HeartsLossFrame", "FreeHeartButton", "RestoreHealthButton", "ExitButton");
+            var heartsLoss = Frame<HeartsLossFrame>(t, "HeartsLossFrame", "FreeHeartButton", "RestoreHealthButton", "ExitButton");
+            heartsLoss.ConnFrame = Node("ConnFrame", heartsLoss.transform, false);
+            heartsLoss.ConnectionText = Text("ConnectionText", heartsLoss.ConnFrame.transform);
             Frame<TutorFrame>(t, "TutorFrame", "NextButton");
         }
 
