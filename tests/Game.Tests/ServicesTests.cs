@@ -43,6 +43,16 @@ namespace Game.Tests
             LocalStore.CompletePurchase("gems300discount");
             Assert.Equal(gems + 300, CurrencyTool.Currency.GetValue(CurrencyType.Sapphire));
             Assert.False(PurchaseHelper.IsPurchased(PurchaseType.gems300discount));
+
+            // A bomb pack grants its boosters once: a second payment for it adds nothing.
+            float bombs = CurrencyTool.Currency.GetValue(CurrencyType.Bomb);
+            for (int i = 0; i < 2; i++)
+            {
+                PurchaseHelper.Purchase(PurchaseType.bombpack10);
+                LocalStore.CompletePurchase("bombpack10");
+            }
+            Assert.Equal(bombs + 10, CurrencyTool.Currency.GetValue(CurrencyType.Bomb));
+            Assert.True(PurchaseHelper.IsPurchased(PurchaseType.bombpack10));
         }
 
         [Fact]

@@ -241,8 +241,13 @@ namespace Assets.Game.UI.Frames
                         BallContainer.Instanse.BeginGame(false);
                     break;
                 case "RightButton":
+                    // On a blocked page the arrow opens the warning, whose Unblock button buys the
+                    // next page once every level here is played.
                     if (_isBlockedLevel)
                     {
+                        LevelBlockWarningFrame.OpenFrame();
+                        LevelBlockWarningFrame.RefreshFrame();
+                        LevelBlockWarningFrame.Init(GlobalTool.GetStarsText(GamePrefs.GetPageStarsCount(_levels, _pageIndex), 48), _pageIndex, _isUnLockReadyPage);
                         return;
                     }
 
