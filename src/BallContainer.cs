@@ -295,6 +295,7 @@ public class BallContainer : MonoBehaviour
         // a level does not inflate it.
         int originalBallCount = CalcBallCount(currentLevel.BallCount, (MaxLineCount - currentLevel.Rows.Count - additionalCount));
 
+        _maxBlackBallsCount = GamePrefs.GetCurrentBlackBallCount(GamePrefs.SelectedLevel);
         CalcAdditionalTemplates(currentLevel, level);
 
         if (_glassTemplates.Count > 0)
@@ -315,7 +316,6 @@ public class BallContainer : MonoBehaviour
         }
 
         CameraTr.position = new Vector3(0, 0, -100);
-        _maxBlackBallsCount = GamePrefs.GetCurrentBlackBallCount(GamePrefs.SelectedLevel);
         var score = GamePrefs.GetLevelScore(level);
         if (score == 0)
         {
