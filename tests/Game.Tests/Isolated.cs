@@ -15,10 +15,11 @@ namespace Game.Tests
     {
         private static readonly string[] Fresh = { "Assembly-CSharp", "Example", "Game.Tests" };
 
-        public static void Run(Type type, string method)
+        /// <summary>Returns the folder of the prefs file; passing it back starts again on the same progress.</summary>
+        public static string Run(Type type, string method, string prefs = null)
         {
             string dir = AppContext.BaseDirectory;
-            string prefs = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+            prefs = prefs ?? Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(prefs);
             Environment.SetEnvironmentVariable("GAME_PREFS_FILE", Path.Combine(prefs, "prefs.json"));
             Environment.SetEnvironmentVariable("GAME_CLOUD_FILE", Path.Combine(prefs, "cloud.dat"));
@@ -36,6 +37,7 @@ namespace Game.Tests
             {
                 context.Unload();
             }
+            return prefs;
         }
 
         private class GameContext : AssemblyLoadContext
