@@ -261,7 +261,12 @@ namespace Example
             system.OpenChestFrame = Popup<OpenChestControl>(popups, "OpenChestFrame");
             system.OpenChestFrame.Items = new ChestItem[3];
             for (int i = 0; i < 3; i++)
-                system.OpenChestFrame.Items[i] = Add<ChestItem>(Node("ChestItem" + i, system.OpenChestFrame.transform));
+            {
+                var card = Add<ChestItem>(Node("ChestItem" + i, system.OpenChestFrame.transform));
+                card.Puzzles = Add<PuzzlesProgressBar>(Node("Puzzles", card.transform));
+                Add<ChangeValueControl>(card.Puzzles.gameObject);
+                system.OpenChestFrame.Items[i] = card;
+            }
             system.FoundedPokemonFrame = Popup<FoundedPokemonControl>(popups, "FoundedPokemonFrame");
             system.FoundedPokemonFrame.gameObject.AddComponent<Button>();
             system.NotEnoughtFrame = Popup<NotEnoughtCurrencyControl>(popups, "NotEnoughtFrame");
@@ -324,13 +329,15 @@ namespace Example
             levels.HiddenPokemon.OpenPokemonMaterial = new Material();
             var chest = Button("ChestBtn", levels.HiddenPokemon.transform);
             chest.gameObject.AddComponent<Image>();
-            Add<ImageAnimation>(chest.gameObject);
+            var chestAnimation = Add<ImageAnimation>(chest.gameObject);
+            chestAnimation.Img = chest.GetComponent<Image>();
+            chestAnimation.Sprites = Sprites("SilverChest", 3);
             Node("StarsCountText", levels.HiddenPokemon.transform).AddComponent<Animator>();
             levels.LevelBlockWarningFrame = Frame<LevelBlockWarningFrame>(levels.transform, "LevelBlockWarningFrame", "UnblockButton", "BackButton");
             levels.LevelBlockWarningFrame.gameObject.SetActive(false);
             var stars = Add<StarsChestControl>(Node("StarsChest", levels.transform));
             stars.gameObject.AddComponent<Button>();
-            Add<ImageAnimation>(stars.gameObject);
+            Add<ImageAnimation>(stars.gameObject).Sprites = Sprites("MagicChest", 3);
             Add<ChangeValueControl>(stars.gameObject);
             Node("Img", stars.transform).AddComponent<Animator>();
 
@@ -451,7 +458,9 @@ namespace Example
                 Image("Sold", item.transform);
             }
 
-            Frame<HeartsLossFrame>(t, "HeartsLossFrame", "FreeHeartButton", "RestoreHealthButton", "ExitButton");
+            var heartsLoss = Frame<HeartsLossFrame>(t, "HeartsLossFrame", "FreeHeartButton", "RestoreHealthButton", "ExitButton");
+            heartsLoss.ConnFrame = Node("ConnFrame", heartsLoss.transform, false);
+            heartsLoss.ConnectionText = Text("ConnectionText", heartsLoss.ConnFrame.transform);
             Frame<TutorFrame>(t, "TutorFrame", "NextButton");
         }
 
