@@ -267,6 +267,7 @@ namespace Assets.Game.Machines
 
         private void AppendScore(float score)
         {
+            QuestPrefs.GetQuestsState().OnScoreChanged(Convert.ToInt32(score));
             // When the bar fills, the finish runs once. It adds 0 to 2 bombs, queues all special
             // balls for destruction and starts the end timer. MinValue for _prevCombo makes the
             // combo expire on the next tick.
