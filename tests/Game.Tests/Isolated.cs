@@ -9,16 +9,17 @@ namespace Game.Tests
     /// <summary>
     /// Runs a test body in a fresh copy of the game, its stand-ins and the start, so that every
     /// static (the engine's objects, the game's singletons and caches) begins anew, as in a new
-    /// process; the player's progress lives in a fresh prefs file.
+    /// process; the player's progress lives in a fresh prefs file, or in the folder given, so that
+    /// a second run on the same folder is a restart.
     /// </summary>
     internal static class Isolated
     {
         private static readonly string[] Fresh = { "Assembly-CSharp", "Example", "Game.Tests" };
 
-        public static void Run(Type type, string method)
+        public static void Run(Type type, string method, string prefs = null)
         {
             string dir = AppContext.BaseDirectory;
-            string prefs = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+            prefs = prefs ?? Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(prefs);
             Environment.SetEnvironmentVariable("GAME_PREFS_FILE", Path.Combine(prefs, "prefs.json"));
             Environment.SetEnvironmentVariable("GAME_CLOUD_FILE", Path.Combine(prefs, "cloud.dat"));
