@@ -47,8 +47,14 @@ namespace Example
         /// <summary>Runs one frame and waits out the rest of its time, so the game's clocks and frames agree.</summary>
         public void Frame()
         {
+            Frame(null);
+        }
+
+        /// <summary>One frame, with the host's UI events (a click) first in it.</summary>
+        private void Frame(Action events)
+        {
             var start = DateTime.Now;
-            EngineHost.Frame(FrameSeconds);
+            EngineHost.Frame(FrameSeconds, events);
             _frames++;
             if (_frames % 15 == 0) PrintChanges(false);
             var left = FrameSeconds - (DateTime.Now - start).TotalSeconds;
@@ -130,14 +136,13 @@ namespace Example
             if (button != null)
             {
                 // A tap: the mouse goes down and up on the button; the button reacts as the mouse
-                // goes up, before the scripts' Update of that frame.
+                // goes up, first in that frame, as the event system does.
                 var screen = Camera.main.WorldToScreenPoint(target.position);
                 Input.SetMouse(screen, true);
                 Frame();
                 Input.SetMouse(screen, false);
-                if (button.interactable) button.onClick.Invoke();
-                else _out.WriteLine("not clickable: " + path);
-                Frame();
+                if (!button.interactable) _out.WriteLine("not clickable: " + path);
+                Frame(() => { if (button.interactable) button.onClick.Invoke(); });
                 return;
             }
             var handler = target.GetComponent<IPointerClickHandler>();

@@ -65,6 +65,7 @@ namespace UnityEngine
         internal bool awoken;
         internal bool started;
         internal bool enabledNotified;
+        internal int enabledFrame = -1;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {

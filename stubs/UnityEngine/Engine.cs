@@ -27,7 +27,13 @@ namespace UnityEngine
         public static void MakePrefab(GameObject root) { root.isPrefab = true; }
 
         /// <summary>Runs one frame of deltaTime seconds: Start, FixedUpdate with the physics steps, Update, coroutines, LateUpdate.</summary>
-        public static void Frame(float deltaTime) { Engine.Frame(deltaTime); }
+        public static void Frame(float deltaTime) { Engine.Frame(deltaTime, null); }
+
+        /// <summary>
+        /// The same, with the host's UI events (a button's click) run first in the frame, as Unity's
+        /// event system does; what they switch on gets its first Update in the next frame.
+        /// </summary>
+        public static void Frame(float deltaTime, Action events) { Engine.Frame(deltaTime, events); }
 
         public static void ApplicationPause(bool paused) { Engine.Broadcast("OnApplicationPause", paused); }
         public static void ApplicationQuit() { Engine.Broadcast("OnApplicationQuit"); }
@@ -39,6 +45,7 @@ namespace UnityEngine
     internal static class Engine
     {
         internal static bool loading;
+        private static bool inEvents;
         internal static int frameCount;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -107,6 +114,7 @@ namespace UnityEngine
             if (!mb.enabledNotified && mb.isActiveAndEnabled)
             {
                 mb.enabledNotified = true;
+                if (inEvents) mb.enabledFrame = frameCount;
                 Send(mb, "OnEnable");
             }
         }
@@ -144,6 +152,7 @@ namespace UnityEngine
             if (mb.enabled && !mb.enabledNotified)
             {
                 mb.enabledNotified = true;
+                if (inEvents) mb.enabledFrame = frameCount;
                 Send(mb, "OnEnable");
             }
             else if (!mb.enabled && mb.enabledNotified)
@@ -158,11 +167,17 @@ namespace UnityEngine
             return mb.isActiveAndEnabled && mb.gameObject.InScene;
         }
 
-        internal static void Frame(float deltaTime)
+        internal static void Frame(float deltaTime, Action events)
         {
             frameCount++;
             Time.BeginFrame(deltaTime);
             Input.BeginFrame();
+            if (events != null)
+            {
+                inEvents = true;
+                try { events(); }
+                finally { inEvents = false; }
+            }
 
             bool startedAny = true;
             while (startedAny)
@@ -170,7 +185,7 @@ namespace UnityEngine
                 startedAny = false;
                 foreach (MonoBehaviour mb in behaviours.ToArray())
                 {
-                    if (mb.started || !IsLive(mb)) continue;
+                    if (mb.started || !IsLive(mb) || mb.enabledFrame == frameCount) continue;
                     mb.started = true;
                     startedAny = true;
                     Send(mb, "Start");
@@ -204,7 +219,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
-                if (mb.started && IsLive(mb)) Send(mb, message);
+                if (mb.started && IsLive(mb) && mb.enabledFrame != frameCount) Send(mb, message);
             }
         }
 
