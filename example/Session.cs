@@ -156,34 +156,44 @@ namespace Example
             handler.OnPointerClick(new PointerEventData { position = position, pressEventCamera = camera });
         }
 
-        /// <summary>An object by its path from the UI canvas or from a scene root, else the active one whose path ends so.</summary>
+        /// <summary>
+        /// An object by its path from the UI canvas or from a scene root (the camera, the field),
+        /// else the active one whose path ends so. A step such as "PokemonStockItem(Clone)[2]" picks
+        /// the third of the children with that name.
+        /// </summary>
         public static Transform Find(string path)
         {
-            var ui = FrameCanvasSystem.Instanse.transform;
-            var found = ui.Find(path);
-            if (found != null) return found;
-            foreach (var root in Roots())
+            var roots = new[] { Camera.main.transform, BallContainer.Instanse.transform };
+            var found = FindIn(FrameCanvasSystem.Instanse.transform, path);
+            foreach (var root in roots)
             {
-                if (root.name == path) return root;
-                if (path.StartsWith(root.name + "/") && root.Find(path.Substring(root.name.Length + 1)) != null)
-                    return root.Find(path.Substring(root.name.Length + 1));
+                if (found == null && (path == root.name || path.StartsWith(root.name + "/")))
+                    found = path == root.name ? root : FindIn(root, path.Substring(root.name.Length + 1));
             }
-            foreach (var root in Roots())
+            foreach (var root in roots)
                 foreach (var tr in root.GetComponentsInChildren<Transform>())
-                    if (PathOf(tr).EndsWith("/" + path)) return tr;
-            return null;
+                    if (found == null && PathOf(tr).EndsWith("/" + path)) found = tr;
+            return found;
         }
 
-        private static IEnumerable<Transform> Roots()
+        private static Transform FindIn(Transform from, string path)
         {
-            var camera = Camera.main.transform;
-            yield return camera;
-            foreach (var name in new[] { "BallContainer", "DigitContainer", "ExplosionContainer" })
+            var current = from;
+            foreach (var step in path.Split('/'))
             {
-                var root = Array.Find(Camera.main.GetComponentsInChildren<Transform>(), t => t.name == name);
-                if (root != null) yield return root;
+                var name = step;
+                int index = 0;
+                int bracket = step.IndexOf('[');
+                if (bracket > 0)
+                {
+                    name = step.Substring(0, bracket);
+                    index = int.Parse(step.Substring(bracket + 1, step.Length - bracket - 2), CultureInfo.InvariantCulture);
+                }
+                var matches = current.Cast<Transform>().Where(child => child.name == name).ToList();
+                if (index >= matches.Count) return null;
+                current = matches[index];
             }
-            if (BallContainer.Instanse != null) yield return BallContainer.Instanse.transform;
+            return current;
         }
 
         private static string PathOf(Transform tr)
