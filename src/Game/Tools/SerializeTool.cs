@@ -1,4 +1,5 @@
 using Assets.Game.Contracts.Serialize;
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -18,9 +19,9 @@ namespace Assets.Game.Tools
                 {
                     writer.Write(info.LevelIndex);
                     writer.Write(info.CurrentYPosition);
-                    WriteAllInt(writer, info.PrevLine);
-                    WriteAllInt(writer, info.PrevTypes);
-                    WriteAllRandom(writer, info.Randoms);
+                    WriteAll(writer, info.PrevLine, (w, value) => w.Write(value));
+                    WriteAll(writer, info.PrevTypes, (w, value) => w.Write(value));
+                    WriteAll(writer, info.Randoms, SerializeRandomInfo);
                     writer.Write(info.IsSeven);
                     writer.Write(info.BlackBallsCount);
                     writer.Write(info.MaxBlackBallsCount);
@@ -29,8 +30,8 @@ namespace Assets.Game.Tools
                     writer.Write(info.CameraPosition.x);
                     writer.Write(info.CameraPosition.y);
                     writer.Write(info.CameraPosition.z);
-                    WriteAllBool(writer, info.TypesExists);
-                    WriteAllBall(writer, info.Balls);
+                    WriteAll(writer, info.TypesExists, (w, value) => w.Write(value));
+                    WriteAll(writer, info.Balls, SerializeBallInfo);
                     writer.Write(info.Count);
                     writer.Write(info.GameCount);
                     writer.Write(info.MaxScore);
@@ -41,7 +42,7 @@ namespace Assets.Game.Tools
                     writer.Write(info.Seconds);
                     writer.Write(info.MaxSeconds);
                     writer.Write(info.IsAdditionalTime);
-                    WriteAllInt(writer, info.Queue);
+                    WriteAll(writer, info.Queue, (w, value) => w.Write(value));
                     writer.Write(info.ForceMax);
                     writer.Write(info.BallMax);
                     writer.Write(info.ForceCount);
@@ -97,10 +98,9 @@ namespace Assets.Game.Tools
         }
 
         /// <summary>
-        /// A null list is written as the count -1, so it reads back as null rather than empty. The
-        /// same convention applies to the other WriteAll helpers.
+        /// A null list is written as the count -1, so it reads back as null rather than empty.
         /// </summary>
-        private static void WriteAllBall(BinaryWriter writer, List<BallInfo> list)
+        private static void WriteAll<T>(BinaryWriter writer, List<T> list, Action<BinaryWriter, T> write)
         {
             if (list == null)
             {
@@ -110,49 +110,7 @@ namespace Assets.Game.Tools
             writer.Write(list.Count);
             for (int i = 0; i < list.Count; i++)
             {
-                SerializeBallInfo(writer, list[i]);
-            }
-        }
-
-        private static void WriteAllRandom(BinaryWriter writer, List<RandomInfo> list)
-        {
-            if (list == null)
-            {
-                writer.Write(-1);
-                return;
-            }
-            writer.Write(list.Count);
-            for (int i = 0; i < list.Count; i++)
-            {
-                SerializeRandomInfo(writer, list[i]);
-            }
-        }
-
-        private static void WriteAllBool(BinaryWriter writer, List<bool> list)
-        {
-            if (list == null)
-            {
-                writer.Write(-1);
-                return;
-            }
-            writer.Write(list.Count);
-            for (int i = 0; i < list.Count; i++)
-            {
-                writer.Write(list[i]);
-            }
-        }
-
-        private static void WriteAllInt(BinaryWriter writer, List<int> list)
-        {
-            if (list == null)
-            {
-                writer.Write(-1);
-                return;
-            }
-            writer.Write(list.Count);
-            for (int i = 0; i < list.Count; i++)
-            {
-                writer.Write(list[i]);
+                write(writer, list[i]);
             }
         }
     }
