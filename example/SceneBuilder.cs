@@ -453,7 +453,7 @@ namespace Example
             current.ForceButton = Add<ButtonActivateControl>(current.transform.Find("ForceButton").gameObject);
             current.UpgradeButton = Add<ButtonActivateControl>(current.transform.Find("UpgradeButton").gameObject);
 
-            var shop = Frame<ShopPokemonFrame>(t, "ShopPokemonFrame", "RefreshButton", "MenuButton", "BackButton");
+            var shop = Frame<ShopPokemonFrame>(t, "ShopPokemonFrame", "RefreshButton", "ShopButton", "MenuButton", "BackButton");
             shop.BuyFrame = Add<BuyControl>(Node("BuyFrame", shop.transform, false));
             shop.RefreshAction = Add<RefreshActionControl>(Node("RefreshAction", shop.transform, false));
             // The dialogs' size: a release outside a dialog closes it.

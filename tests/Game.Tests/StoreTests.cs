@@ -3,6 +3,7 @@ using Assets.Game.Enums;
 using Assets.Game.Tools;
 using Assets.Game.UI.Frames;
 using UnityEngine.Purchasing;
+using Example;
 using Xunit;
 
 namespace Game.Tests
@@ -41,6 +42,38 @@ namespace Game.Tests
                 Assert.Equal(GamePrefs.GetMaxHearts(), GamePrefs.GetCurrentHearts());
                 player.Wait(0.3f);
                 Assert.Equal("screen: SplashFrame", player.Screen);
+                player.NoErrors();
+            });
+        }
+
+        [Fact]
+        public void RealMoneyShopSellsThroughTheStoreAndGivesFreeBombsForAVideo()
+        {
+            Isolated.Run(typeof(StoreTests), nameof(RealMoneyShop));
+        }
+
+        private static void RealMoneyShop()
+        {
+            Printed.Run(printed =>
+            {
+                var player = Player.AtLevelMap();
+                player.Do("click LevelsFrame/MenuButton", "click SplashFrame/PokemonShopButton", "click ShopPokemonFrame/ShopButton");
+                Assert.Equal("screen: ShopFrame", player.Screen);
+                float bombs = CurrencyTool.Currency.GetValue(CurrencyType.Bomb);
+                player.Do("click ShopFrame/freebombs");
+                Assert.Equal(bombs + 1, CurrencyTool.Currency.GetValue(CurrencyType.Bomb));
+
+                player.Do("click ShopFrame/disableads", "click ShopFrame/bombpack5");
+                Assert.Contains("Purchase not completed: disableads", printed.ToString());
+                Assert.Contains("Purchase not completed: bombpack5", printed.ToString());
+                Assert.False(GamePrefs.IsDisabledAds);
+                Assert.Equal(bombs + 1, CurrencyTool.Currency.GetValue(CurrencyType.Bomb));
+
+                // Paid by the test's own hand: ads are off and the button shows it sold.
+                LocalStore.CompletePurchase("disableads");
+                player.Do("click ShopFrame/BackButton", "click ShopPokemonFrame/ShopButton");
+                Assert.True(GamePrefs.IsDisabledAds);
+                Assert.True(Session.Find("ShopFrame/disableads/Sold").GetComponent<UnityEngine.UI.Image>().enabled);
                 player.NoErrors();
             });
         }

@@ -318,6 +318,11 @@ namespace Assets.Game.UI.Frames
             (ShowForm(FrameTypes.ShopPokemonFrame) as ShopPokemonFrame).ScrollToBuyBombs();
         }
 
+        public void ShowShopFrame()
+        {
+            ShowForm(FrameTypes.ShopFrame);
+        }
+
         public ShopPokemonFrame ShowShop()
         {
 

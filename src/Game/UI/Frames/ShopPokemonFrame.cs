@@ -175,6 +175,9 @@ namespace Assets.Game.UI.Frames
                 case "RefreshButton":
                     RefreshAction.Open();
                     break;
+                case "ShopButton":
+                    FrameCanvasSystem.Instanse.ShowShopFrame();
+                    break;
                 case "MenuButton":
                     FrameCanvasSystem.Instanse.ShowSplash();
                     break;
