@@ -41,18 +41,13 @@ namespace Game.Tests
         /// <summary>What the game prints to the console (the stand-ins' lines) while commands run.</summary>
         private static string Printed(Player player, params string[] commands)
         {
-            var console = Console.Out;
-            var printed = new StringWriter();
-            Console.SetOut(printed);
-            try
+            string text = null;
+            Game.Tests.Printed.Run(printed =>
             {
                 player.Do(commands);
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return printed.ToString();
+                text = printed.ToString();
+            });
+            return text;
         }
 
         [Fact]
