@@ -191,17 +191,23 @@ namespace Game.Tests
             Isolated.Run(typeof(PlayTests), nameof(Win));
         }
 
-        private static void Win()
+        /// <summary>Level 1 from the map, won with three stars by a last burst of three.</summary>
+        private static void WinLevelOne(Player player)
         {
-            var player = Player.AtLevelMap();
             player.Do("click LevelsFrame/PlayButton");
             player.Wait(1.5f);
-            float coins = CurrencyTool.Currency.GetValue(CurrencyType.Coins);
             // The bar is three short of full; the burst of three fills it and ends the level.
             BallContainer.Instanse.PointBar.SetScore(147);
             player.Do("press 100 600", "release 100 600");
             player.Wait(1f);
             player.Do("press 90 560", "release 90 560");
+        }
+
+        private static void Win()
+        {
+            var player = Player.AtLevelMap();
+            float coins = CurrencyTool.Currency.GetValue(CurrencyType.Coins);
+            WinLevelOne(player);
             player.Wait(6f);
 
             // The end also fires the specials left on the field, so the score may pass 150.
@@ -213,6 +219,30 @@ namespace Game.Tests
 
             player.Do("click WinFrame/LevelsButton");
             Assert.Contains("tiles: 1(***) 2(selected) 3(locked)", string.Join("\n", player.Session.Describe(false)));
+            player.NoErrors();
+        }
+
+        [Fact]
+        public void LeavingTheWinScreenAtOncePaysTheWinOnce()
+        {
+            Isolated.Run(typeof(PlayTests), nameof(WinAndLeaveAtOnce));
+        }
+
+        private static void WinAndLeaveAtOnce()
+        {
+            var player = Player.AtLevelMap();
+            float coins = CurrencyTool.Currency.GetValue(CurrencyType.Coins);
+            float sapphires = CurrencyTool.Currency.GetValue(CurrencyType.Sapphire);
+            WinLevelOne(player);
+            while (player.Screen != "screen: WinFrame") player.Wait(0.1f);
+            player.Do("click WinFrame/LevelsButton");
+            Assert.Equal("screen: LevelsFrame", player.Screen);
+            int score = BallContainer.Instanse.PointBar.GetScore();
+            Assert.Equal(coins + score, CurrencyTool.Currency.GetValue(CurrencyType.Coins));
+            Assert.Equal(sapphires + 3, CurrencyTool.Currency.GetValue(CurrencyType.Sapphire));
+            // Back on the win screen and off again: nothing is paid twice.
+            player.Do("key Escape", "wait 3", "click WinFrame/MenuButton");
+            Assert.Equal(coins + score, CurrencyTool.Currency.GetValue(CurrencyType.Coins));
             player.NoErrors();
         }
 

@@ -32,6 +32,14 @@ namespace Assets.Game.UI.Frames
         }
 
         /// <summary>
+        /// Leaving before the star animation ends still pays the win's coins and sapphires, once.
+        /// </summary>
+        protected override void OnFrameClose()
+        {
+            StarsEffect.RefreshStarText();
+        }
+
+        /// <summary>
         /// Called by StarsBlinkEffect when its star animation ends. The stars themselves are drawn
         /// by the effect, so the frame has nothing of its own to recolour.
         /// </summary>
