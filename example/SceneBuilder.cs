@@ -309,6 +309,7 @@ namespace Example
             var pokemonButton = Add<PokemonButton>(Node("PokemonButton", splash.transform));
             pokemonButton.gameObject.AddComponent<Button>();
             var shopButton = Add<PokemonShopButton>(Node("PokemonShopButton", splash.transform));
+            Add<ImageAnimation>(shopButton.gameObject).Sprites = Sprites("OpenChest", 3);
             shopButton.gameObject.AddComponent<Button>();
             var giftButton = Add<GiftButton>(Node("GiftButton", splash.transform));
             giftButton.gameObject.AddComponent<Button>();

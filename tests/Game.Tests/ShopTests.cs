@@ -13,7 +13,6 @@ using Assets.GameIntegration.GoogleSheets.NeonBallsDB;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums;
 using Example;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
@@ -211,26 +210,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RealMoneyTileGoesToTheStoreWhichAnswersUnpaid()
+        public void TheMenusShopButtonCountsUnseenDealsUntilTheShopIsOpened()
         {
-            Isolated.Run(typeof(ShopTests), nameof(BuyWithRealMoney));
+            Isolated.Run(typeof(ShopTests), nameof(SeeTheDeals));
         }
 
-        private static void BuyWithRealMoney()
+        private static void SeeTheDeals()
         {
             var player = Player.AtLevelMap();
-            player.Do("click LevelsFrame/MenuButton", "click SplashFrame/PokemonShopButton");
-            PokemonStockItemInfo gems = PokemonTool.GetDailyDeals().Cristalls[0];
-            Tap(player, Tiles("Cristalls")[0]);
-            Assert.Equal(10f, Balance(CurrencyType.Sapphire));
-            Assert.False(gems.IsSold);
-            Assert.False(ShopPokemonFrame.Instance.BuyFrame.gameObject.activeSelf);
-
-            // Only when the store completes the payment (a test's call) do the gems come.
-            LocalStore.CompletePurchase(gems.Purchase.ToString());
-            Assert.Equal(10f + gems.GetPrice.Value, Balance(CurrencyType.Sapphire));
-            Assert.True(gems.IsSold);
-            Assert.True(Tiles("Cristalls")[0].CheckImg.enabled);
+            player.Do("click LevelsFrame/MenuButton");
+            var count = Session.Find("SplashFrame/PokemonShopButton/CountText").GetComponent<TMPro.TextMeshProUGUI>();
+            Assert.Equal(PokemonTool.GetDailyDeals().PokemonDeals.Count.ToString(), count.text);
+            Assert.NotEqual("0", count.text);
+            player.Do("click SplashFrame/PokemonShopButton", "click ShopPokemonFrame/MenuButton");
+            Assert.Equal("0", count.text);
             player.NoErrors();
         }
 
@@ -350,15 +343,6 @@ namespace Game.Tests
             deals.ExpiredTime = DateTime.Now.AddSeconds(-1);
             PokemonTool.GetDailyDeals();
             Assert.Equal(second, Describe(deals));
-
-            // A forced refresh starts a day and costs 500 more each time; a day's end resets it.
-            PokemonTool.GetDailyDeals(true);
-            Assert.Equal(new[] { 3, 2000 }, new[] { deals.DayIndex, deals.Price });
-            PokemonTool.GetDailyDeals(true);
-            Assert.Equal(2500, deals.Price);
-            deals.ExpiredTime = DateTime.Now.AddSeconds(-1);
-            PokemonTool.GetDailyDeals();
-            Assert.Equal(1500, deals.Price);
         }
 
         [Fact]

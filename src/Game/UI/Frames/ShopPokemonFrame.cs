@@ -73,6 +73,8 @@ namespace Assets.Game.UI.Frames
             RefreshAction.gameObject.SetActive(false);
             RefreshDeals();
             ScrollToTop();
+            // The deals are seen here, so the shop buttons stop counting them.
+            PokemonTool.UnlookedDealsCount.SetValue(0);
 
             // With every creature deal sold there is nothing left to buy, so new deals are offered.
             if (PokemonTool.GetDailyDeals(false).IsEmptyDeals())

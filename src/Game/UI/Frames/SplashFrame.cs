@@ -1,5 +1,8 @@
+using Assets.Game.Core;
 using Assets.Game.Tools;
+using Assets.Game.UI.Controls.Pokemons;
 using Assets.Game.UI.Frames.Base;
+using UnityEngine;
 using UnityEngine.UI;
 
 namespace Assets.Game.UI.Frames
@@ -9,8 +12,15 @@ namespace Assets.Game.UI.Frames
     /// </summary>
     public class SplashFrame : FrameBase
     {
+        [Mapping]
+        [SerializeField]
+        private PokemonShopButton _pokemonShopButton;
+
         protected override void OnFrameRefresh()
         {
+            // Refreshed while the menu is still open, before the policy or tutorial may replace it.
+            _pokemonShopButton.RefreshShop();
+
             if (!GamePrefs.IsPolicyAccepted)
             {
                 FrameCanvasSystem.Instanse.ShowPolicyFrame();
