@@ -313,7 +313,7 @@ namespace Example
             shopButton.gameObject.AddComponent<Button>();
             var giftButton = Add<GiftButton>(Node("GiftButton", splash.transform));
             giftButton.gameObject.AddComponent<Button>();
-            giftButton.GiftsImage = Sprites("GiftButton", 3);
+            giftButton.GiftsImage = Sprites("GiftButton", 4);
             Add<HeartBar>(Node("HeartBar", splash.transform));
             Add<QuestControl>(Node("QuestControl", splash.transform));
 

@@ -52,6 +52,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnTheLastGiftDayTheMenuCountsDownItsLongWait()
+        {
+            Isolated.Run(typeof(GiftTests), nameof(LastGiftDay));
+        }
+
+        private static void LastGiftDay()
+        {
+            var player = Player.AtLevelMap();
+            // The third gift was taken seconds ago: the fourth is six hours away.
+            ObscuredPrefs.SetInt("GiftDay", 3);
+            ObscuredPrefs.SetLong("GiftTime", DateTime.Now.AddSeconds(-5).Ticks);
+            player.Do("click LevelsFrame/MenuButton");
+            Assert.Contains("TimeText: 05:59:5", player.Output.ToString());
+            Assert.Equal(3, QuestPrefs.GetNextGiftDay());
+            player.NoErrors();
+        }
+
+        [Fact]
         public void GiftRules()
         {
             Isolated.Run(typeof(GiftTests), nameof(Rules));
