@@ -21,7 +21,7 @@ namespace Example
 {
     /// <summary>
     /// The host's part of a running game: the engine loop at a steady frame rate in real time and
-    /// the player's typed commands (click, press/drag/release, key, wait, show, quit). After each
+    /// the player's typed commands (click, press/drag/release, key, wait, pause, show, quit). After each
     /// command, and whenever the screen changes by itself, it prints what changed.
     /// </summary>
     public class Session
@@ -100,6 +100,12 @@ namespace Example
                     break;
                 case "wait":
                     Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                    break;
+                case "pause":
+                    // The app goes to the background for a frame and comes back.
+                    EngineHost.ApplicationPause(true);
+                    Frame();
+                    EngineHost.ApplicationPause(false);
                     break;
                 case "show":
                     foreach (var shown in Describe(true)) _out.WriteLine(shown);

@@ -85,16 +85,27 @@ namespace Game.Tests
             player.NoErrors();
         }
 
+        private static void PlayAndQuit()
+        {
+            PlayAndLeave("quit");
+        }
+
+        /// <summary>The app goes to the background and is then closed without quitting.</summary>
+        private static void PlayAndPause()
+        {
+            PlayAndLeave("pause");
+        }
+
         /// <summary>
         /// A new player's first game: the opening field and the game after a few shots go into
-        /// game.txt beside the prefs file, then the player quits.
+        /// game.txt beside the prefs file, then the player leaves with the command.
         /// </summary>
-        private static void PlayAndQuit()
+        private static void PlayAndLeave(string command)
         {
             var player = Player.AtLevelMap();
             List<string> fresh = PlayAFewShots(player);
             List<string> played = Game(player);
-            player.Do("quit");
+            player.Do(command);
             File.WriteAllLines(Path.Combine(Path.GetDirectoryName(Environment.GetEnvironmentVariable("GAME_PREFS_FILE")), "game.txt"),
                 fresh.Concat(new[] { "" }).Concat(played));
         }
@@ -118,6 +129,13 @@ namespace Game.Tests
         public void QuitSavesTheGameAndTheNextStartResumesIt()
         {
             Isolated.Run(typeof(SavedGameTests), nameof(PlayAndQuit));
+            Isolated.Restart(typeof(SavedGameTests), nameof(StartAgainAndResume));
+        }
+
+        [Fact]
+        public void PauseSavesTheGameAndTheNextStartResumesIt()
+        {
+            Isolated.Run(typeof(SavedGameTests), nameof(PlayAndPause));
             Isolated.Restart(typeof(SavedGameTests), nameof(StartAgainAndResume));
         }
 
