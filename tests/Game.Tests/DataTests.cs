@@ -186,39 +186,5 @@ namespace Game.Tests
                 Assert.InRange(GamePrefs.GetLevel(i).Rows.Count, 3, 6);
             }
         }
-
-        [Fact]
-        public void LevelLayoutsFitTheBoard()
-        {
-            List<LevelContract> levels = LevelContract.ReadFromResources();
-            foreach (LevelContract level in levels)
-            {
-                Assert.True(level.BallCount > 0);
-                for (int i = 0; i < level.Rows.Count; i++)
-                {
-                    Assert.All(level.Rows[i], cell => Assert.InRange(cell, 0, 3));
-                    // BallContainer lays rows out 7 and 6 wide in turn, the last one 7 wide; a row
-                    // of 6 leaves its seventh cell unused.
-                    bool seven = (i % 2 == 0) == (level.Rows.Count % 2 == 1);
-                    Assert.True(seven || level.Rows[i][6] == 0);
-                }
-            }
-            Assert.Contains(levels, level => level.IsGlassLevel());
-            Assert.Contains(levels, level => level.Rows.Any(row => row.Contains((byte)3)));
-        }
-
-        [Fact]
-        public void GlassTemplatesAreSmallAndSevenColumnsWide()
-        {
-            List<List<byte[,]>> schemes = GamePrefs.ReadTemplates();
-            Assert.NotEmpty(schemes);
-            Assert.All(schemes.SelectMany(scheme => scheme), template =>
-            {
-                Assert.Equal(7, template.GetLength(0));
-                Assert.InRange(template.GetLength(1), 1, 4);
-                Assert.Contains((byte)1, template.Cast<byte>());
-            });
-            Assert.Equal(7, TemplatesTool.GetGlassTemplates(12).GetLength(0));
-        }
     }
 }

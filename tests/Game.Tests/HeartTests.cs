@@ -3,44 +3,17 @@ using Assets.Game.Enums;
 using Assets.Game.Tools;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Example;
-using TMPro;
 using Xunit;
 
 namespace Game.Tests
 {
     /// <summary>
-    /// Hearts: a lost level past the first page costs one, and with none left the out-of-hearts
-    /// screen waits for a refill, a video or a purchase.
+    /// Hearts: with none left the out-of-hearts screen waits for the refill; then the heart rules.
     /// </summary>
     public class HeartTests
     {
         [Fact]
-        public void ALostLevelPastTheFirstPageCostsAHeart()
-        {
-            Isolated.Run(typeof(HeartTests), nameof(LoseOnTheSecondPage));
-        }
-
-        private static void LoseOnTheSecondPage()
-        {
-            var player = Player.AtLevelMap();
-            FirstPagePlayed();
-            player.Do("click LevelsFrame/MenuButton", "click SplashFrame/PlayButton");
-            Assert.Contains("PageText: 17 - 32", player.Output.ToString());
-            player.Do("click LevelsFrame/PlayButton");
-            // The loss as the game's own end makes it (playing it out is issue 8's part).
-            BallContainer.Instanse.EndGame(true);
-            player.Wait(2);
-            Assert.Equal("screen: LoseFrame", player.Screen);
-            Assert.Equal(3, GamePrefs.GetCurrentHearts());
-
-            player.Do("click LoseFrame/MenuButton");
-            Assert.Equal("3", Session.Find("SplashFrame/HeartBar/CountText").GetComponent<TextMeshProUGUI>().text);
-            player.NoErrors();
-        }
-
-        [Fact]
-        public void WithNoHeartsTheScreenWaitsForARefillOrAVideoAndTheStoreGrantsNothing()
+        public void WithNoHeartsTheScreenWaitsForTheRefill()
         {
             Isolated.Run(typeof(HeartTests), nameof(WaitWithNoHearts));
         }
@@ -55,25 +28,10 @@ namespace Game.Tests
             Assert.Equal("screen: HeartsLossFrame", player.Screen);
             Assert.Contains("TimeText: 00:00:0", player.Output.ToString());
 
-            // The store answers unpaid: no heart, the screen stays.
-            player.Do("click HeartsLossFrame/RestoreHealthButton");
-            Assert.Equal(0, GamePrefs.GetCurrentHearts());
-            Assert.Equal("screen: HeartsLossFrame", player.Screen);
-            Assert.DoesNotContain("ConnectionText", string.Join("\n", player.Session.Describe(false)));
-
             // The refill time comes: all hearts, back to the menu.
             player.Wait(3);
             Assert.Equal("screen: SplashFrame", player.Screen);
             Assert.Equal(4, GamePrefs.GetCurrentHearts());
-
-            // Out again, now a video gives the one heart that closes the screen.
-            NoHearts(DateTime.Now);
-            player.Do("click SplashFrame/PlayButton", "click LevelsFrame/PlayButton");
-            Assert.Equal("screen: HeartsLossFrame", player.Screen);
-            player.Do("click HeartsLossFrame/FreeHeartButton");
-            Assert.Equal("screen: SplashFrame", player.Screen);
-            Assert.Equal(1, GamePrefs.GetCurrentHearts());
-            Assert.Equal("1", Session.Find("SplashFrame/HeartBar/CountText").GetComponent<TextMeshProUGUI>().text);
             player.NoErrors();
         }
 

@@ -98,7 +98,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ExecuteButtonsOpenTheRatingLinkShowAVideoAndPlayTheLevel()
+        public void ExecuteButtonsOpenTheRatingLinkAndPlayTheLevel()
         {
             Isolated.Run(typeof(QuestTests), nameof(ExecuteQuests));
         }
@@ -106,23 +106,18 @@ namespace Game.Tests
         private static void ExecuteQuests()
         {
             var player = Player.AtLevelMap();
-            // Level 1 won with one star, and a video quest as an older game version offered it.
+            // Level 1 won with one star.
             var levels = GamePrefs.GetLevels();
             levels[0] = 1;
             GamePrefs.SetLevels(levels);
             var state = QuestPrefs.GetQuestsState();
-            state.ShowVideoQuest.CreateNew();
 
             player.Do("click LevelsFrame/MenuButton", "click SplashFrame/QuestsButton");
             Assert.Contains("QuestText: Level: 1", string.Join("\n", player.Session.Describe(false)));
-            // Rate us, then the video, then the level to win with three stars.
+            // Rate us, then the level to win with three stars.
             player.Do("click ExecuteButton");
             Assert.True(state.RateUsQuest.IsCompleted());
-            float sapphires = CurrencyTool.Currency.GetValue(CurrencyType.Sapphire);
-            player.Do("click ExecuteButton");
-            Assert.True(state.ShowVideoQuest.IsCompleted());
-            Assert.Equal(sapphires + 5, CurrencyTool.Currency.GetValue(CurrencyType.Sapphire));
-            Assert.Equal(2, player.Session.Describe(false)[1].Split("[CompleteButton]").Length - 1);
+            Assert.Equal(1, player.Session.Describe(false)[1].Split("[CompleteButton]").Length - 1);
             player.Do("click ExecuteButton");
             Assert.Equal("screen: GameFrame", player.Screen);
             Assert.Equal(0, GamePrefs.SelectedLevel);

@@ -1,14 +1,17 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using Assets.Game.Contracts.Serialize;
 using Assets.Game.Enums;
 using Assets.Game.Tools;
+using Assets.GameIntegration.Access;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums;
 using Assets.GameIntegration.Serialization;
 using Example;
 using GooglePlayGames;
 using TMPro;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -50,6 +53,20 @@ namespace Game.Tests
             return text;
         }
 
+        /// <summary>
+        /// The one-shot source; nothing public hands it out, as in the game, where only the
+        /// speakers hear it.
+        /// </summary>
+        private static AudioSource SoundSource()
+        {
+            return (AudioSource)typeof(AudioAccess).GetProperty("SoundSource", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+
+        private static AudioSource LoopSource(string clipName)
+        {
+            return Array.Find(SoundSource().GetComponents<AudioSource>(), s => s.loop && s.clip.name == clipName);
+        }
+
         [Fact]
         public void SlidersSetTheVolumesTheNextSoundsPlayAtAndTheNextStartKeeps()
         {
@@ -61,18 +78,18 @@ namespace Game.Tests
         {
             var player = ToSettings(Player.AtLevelMap());
             player.Do("slide SettingsFrame/SoundSlider 0.25", "slide SettingsFrame/MusicSlider 0.5");
-            Assert.Equal(0.5f, AccessTests.LoopSource("Fon").volume);
+            Assert.Equal(0.5f, LoopSource("Fon").volume);
             player.Do("click SettingsFrame/BackButton");
-            Assert.Equal(0.25f, AccessTests.SoundSource().lastVolume);
+            Assert.Equal(0.25f, SoundSource().lastVolume);
             player.NoErrors();
         }
 
         private static void VolumesAreBack()
         {
             var player = Restarted();
-            Assert.Equal(0.5f, AccessTests.LoopSource("Fon").volume);
+            Assert.Equal(0.5f, LoopSource("Fon").volume);
             player.Do("click SplashFrame/SettingsButton");
-            Assert.Equal(0.25f, AccessTests.SoundSource().lastVolume);
+            Assert.Equal(0.25f, SoundSource().lastVolume);
             Assert.Equal(0.25f, Session.Find("SettingsFrame/SoundSlider").GetComponent<Slider>().value);
             Assert.Equal(0.5f, Session.Find("SettingsFrame/MusicSlider").GetComponent<Slider>().value);
             player.NoErrors();
