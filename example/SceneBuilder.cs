@@ -557,7 +557,6 @@ namespace Example
         private static T Add<T>(GameObject go) where T : Component
         {
             var component = go.AddComponent<T>();
-            var script = component as MonoBehaviour;
             if (IsGameScript(typeof(T)))
                 Scripts.Add((MonoBehaviour)(Component)component);
             return component;

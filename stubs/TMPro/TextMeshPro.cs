@@ -34,7 +34,6 @@ namespace TMPro
     public class TMP_TextInfo
     {
         public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
-        public int linkCount;
         internal string visibleText = string.Empty;
     }
 
@@ -86,7 +85,6 @@ namespace TMPro
             visible.Append(_text, at, _text.Length - at);
             info.visibleText = visible.ToString();
             info.linkInfo = links.ToArray();
-            info.linkCount = links.Count;
             _textInfo = info;
         }
 

@@ -164,9 +164,6 @@ namespace UnityEngine
     {
         private static System.Random _random = new System.Random();
 
-        /// <summary>Seeds the generator, so a run can be repeated.</summary>
-        public static void InitState(int seed) { _random = new System.Random(seed); }
-
         public static int Range(int minInclusive, int maxExclusive)
         {
             return maxExclusive <= minInclusive ? minInclusive : _random.Next(minInclusive, maxExclusive);

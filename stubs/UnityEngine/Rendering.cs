@@ -177,7 +177,7 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Plays nothing; it keeps its clip, volume and loop, and what it was last asked to play.</summary>
+    /// <summary>Plays nothing; it keeps its clip, volume and loop, and the volume it last played at.</summary>
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
@@ -185,14 +185,12 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool isPlaying { get; private set; }
 
-        /// <summary>The last clip started and the volume it was started at (not Unity API; what a listener would hear).</summary>
-        public AudioClip lastPlayed { get; private set; }
+        /// <summary>The volume the last clip was started at (not Unity API; what a listener would hear).</summary>
         public float lastVolume { get; private set; }
 
         public void Play()
         {
             isPlaying = true;
-            lastPlayed = clip;
             lastVolume = volume;
         }
 
@@ -200,7 +198,6 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
-            lastPlayed = clip;
             lastVolume = volume * volumeScale;
         }
     }

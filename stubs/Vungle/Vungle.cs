@@ -10,14 +10,12 @@ public class AdFinishedEventArgs : EventArgs
 public static class Vungle
 {
     private static readonly HashSet<string> _available = new HashSet<string>();
-    private static string _appId;
     private static bool _isSoundEnabled = true;
 
     public static event Action<string, AdFinishedEventArgs> onAdFinishedEvent;
 
     public static void init(string appId)
     {
-        _appId = appId;
     }
 
     public static void loadAd(string placementId)

@@ -57,7 +57,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { runtime.Add(call); }
-        public void RemoveListener(UnityAction call) { runtime.Remove(call); }
         public void AddPersistentListener(UnityAction call) { AddPersistent(call); }
         public void Invoke() { Raise(); }
     }
