@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Assets.Game.Contracts.Infos;
-using Assets.Game.Enums;
 using Assets.Game.Quests;
 using Assets.Game.Tools;
 using Assets.Game.UI.Controls;
@@ -81,7 +80,7 @@ namespace Assets.Game.Contracts.Serialize
             }
 
             GamePrefs.SetLevels(levels);
-            CurrencyTool.Currency.SetValue(CurrencyType.Hearts, info.CurrentHearts);
+            ObscuredPrefs.SetInt("CurrentHearts", info.CurrentHearts);
             GamePrefs.SelectedLevel = info.SelectedLevel;
             QuestPrefs.GetQuestsState().Reload();
             ObscuredPrefs.SetInt("QuestsPoints", info.QuestsPoints);
