@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using Assets.Game.Contracts;
 using Assets.Game.Enums;
 using Assets.Game.Quests.Enums;
 using Assets.Game.Tools;
