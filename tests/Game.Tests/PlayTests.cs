@@ -7,6 +7,8 @@ using Assets.Game.Tools;
 using Assets.Game.UI.Controls.Animations;
 using Assets.Game.UI.Frames;
 using Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums;
+using Example;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -243,6 +245,34 @@ namespace Game.Tests
             // Back on the win screen and off again: nothing is paid twice.
             player.Do("key Escape", "wait 3", "click WinFrame/MenuButton");
             Assert.Equal(coins + score, CurrencyTool.Currency.GetValue(CurrencyType.Coins));
+            player.NoErrors();
+        }
+
+        [Fact]
+        public void FieldReachingTheLauncherLosesTheLevel()
+        {
+            Isolated.Run(typeof(PlayTests), nameof(ReachTheLauncher));
+        }
+
+        /// <summary>
+        /// The launcher's zone is moved up to touch only the bottom-left ball of level 2's field,
+        /// which hangs in one joined group with all the others.
+        /// </summary>
+        private static void ReachTheLauncher()
+        {
+            var player = Player.AtLevelMap();
+            var levels = GamePrefs.GetLevels();
+            levels[0] = 1;
+            GamePrefs.SetLevels(levels);
+            player.Do("click LevelsFrame/MenuButton", "click SplashFrame/PlayButton", "click LevelsFrame/PlayButton");
+            player.Wait(1.5f);
+            var field = BallCollection.Balls.Where(ball => ball != null && ball.State == BallState.Game).ToList();
+            float bottom = field.Min(ball => ball.GetWorldPosition().y);
+            var corner = field.Where(ball => ball.GetWorldPosition().y < bottom + 10).OrderBy(ball => ball.GetWorldPosition().x).First();
+            var zone = Session.Find("BallSourceZone");
+            zone.position = new Vector3(corner.GetWorldPosition().x - 3.5f * SceneBuilder.BallSize, bottom - 0.5f * SceneBuilder.BallSize, zone.position.z);
+            player.Wait(3f);
+            Assert.Equal("screen: LoseFrame", player.Screen);
             player.NoErrors();
         }
 

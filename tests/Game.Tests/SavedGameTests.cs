@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using Assets.Game.Queue;
 using Assets.Game.Tools;
 using Xunit;
 
@@ -82,6 +83,25 @@ namespace Game.Tests
             Assert.Equal(played, Game(player));
             player.Wait(1);
             Assert.Equal(played, Game(player));
+            player.NoErrors();
+        }
+
+        [Fact]
+        public void SaveWithAnEmptyQueueSlotResumesWithAFullQueue()
+        {
+            Isolated.Run(typeof(SavedGameTests), nameof(EscapeWithAnEmptyQueueSlot));
+        }
+
+        /// <summary>The game is saved while a queue slot is empty, as a colour's removal leaves it.</summary>
+        private static void EscapeWithAnEmptyQueueSlot()
+        {
+            var player = Player.AtLevelMap();
+            player.Do("click LevelsFrame/PlayButton");
+            player.Wait(1);
+            QueueBoard.Instanse._queue[1] = null;
+            player.Do("key Escape", "click SplashFrame/PlayButton", "click LevelsFrame/PlayButton");
+            player.Wait(1);
+            Assert.Equal(QueueBoard.QueueCount, QueueBoard.Instanse._queue.Count(ball => ball != null));
             player.NoErrors();
         }
 

@@ -61,8 +61,7 @@ namespace Assets.Game.Contracts
 
         /// <summary>
         /// Counts links reachable from this ball, stopping once the visited list reaches maxCount.
-        /// The visited check tests this collection, not the neighbour, so a neighbour already
-        /// visited can still be descended into.
+        /// Each collection is visited once, so every branch is counted and none twice.
         /// </summary>
         public int GetAllJointCount(List<JointCollection> parents, int maxCount)
         {
@@ -72,6 +71,7 @@ namespace Assets.Game.Contracts
             }
             
             int result = JointCount;
+            parents.Add(this);
             for (int i = 0; i < _joints.Length; i++)
             {
                 if (_joints[i] == -1) 
@@ -80,11 +80,10 @@ namespace Assets.Game.Contracts
                 var ballId = _joints[i];
                 var ball = BallCollection.Balls[ballId];
                 if (ball == null) continue;
-                if (parents.Contains(this))
+                if (parents.Contains(ball.Joints))
                 {
                     continue;
                 }
-                parents.Add(this);
                 result += ball.Joints.GetAllJointCount(parents, maxCount);
             }
 

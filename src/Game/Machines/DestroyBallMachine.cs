@@ -275,7 +275,8 @@ namespace Assets.Game.Machines
             {
                 if (!_endGameBegin)
                 {
-                    for (int i = 0; i < Random.Range(0, 3); i++)
+                    int bombCount = Random.Range(0, 3);
+                    for (int i = 0; i < bombCount; i++)
                         AppendRandomBall(SpecState.Bomb);
 
                     BallCollection.AppendAllSpecBallsToDestroy();

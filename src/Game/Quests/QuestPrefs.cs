@@ -162,13 +162,16 @@ namespace Assets.Game.Quests
 
         public static bool IsGiftNotReady()
         {
-            // The wait is measured from the last claim using the timer of the gift now due.
-            return (DateTime.Now - GetLastGiftTime()).TotalSeconds < GetGiftSeconds(GetNextGiftDay());
+            // The wait is measured from the last claim using the timer of the gift now due; the gift
+            // day is read first, as it may reset the claim time.
+            var giftDay = GetNextGiftDay();
+            return (DateTime.Now - GetLastGiftTime()).TotalSeconds < GetGiftSeconds(giftDay);
         }
 
         public static DateTime GetTimeToGetGift()
         {
-            return GetLastGiftTime().AddSeconds(GetGiftSeconds(GetNextGiftDay()));
+            var giftDay = GetNextGiftDay();
+            return GetLastGiftTime().AddSeconds(GetGiftSeconds(giftDay));
         }
 
         public static void ApplyGiftTime()

@@ -197,7 +197,8 @@ namespace Assets.Game.Queue
             for (var i = 0; i < info.Queue.Count; i++)
             {
                 var ballId = info.Queue[i];
-                _queue.Add(ballId == -1 ? null : BallCollection.Balls[ballId]);
+                if (ballId != -1)
+                    _queue.Add(BallCollection.Balls[ballId]);
             }
 
             if (SelectedBall == null)

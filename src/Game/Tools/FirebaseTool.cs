@@ -55,14 +55,13 @@ namespace Assets.Game.Tools
                         }
 
                         // This call is itself inside the log callback, so any error it raises is
-                        // caught below and logged again through Debug.LogError, which re-enters
-                        // this handler.
+                        // caught below and logged as a warning, which this handler does not report.
                         FirebaseAnalytics.LogEvent("exception_handle", parameters.ToArray());
                     }
                 }
                 catch (Exception ex)
                 {
-                    Debug.LogError("Analitic error: " + ex.Message);
+                    Debug.LogWarning("Analitic error: " + ex.Message);
                 }
                 // Runs even when analytics is not ready or sending failed.
                 Debug.LogWarning(message);
@@ -82,8 +81,12 @@ namespace Assets.Game.Tools
                 // dropped because _isReady is still false.
                 FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(delegate (Task<DependencyStatus> task)
                 {
-                    // Reading Result rethrows if the dependency check faulted, and that exception
-                    // is outside the surrounding try block.
+                    // A faulted check is logged here: the surrounding try block has already ended.
+                    if (task.IsFaulted)
+                    {
+                        Debug.LogError("Analitic error: " + task.Exception.Message);
+                        return;
+                    }
                     DependencyStatus status = task.Result;
                     if (status == DependencyStatus.Available)
                     {

@@ -7,8 +7,8 @@ using UnityEngine;
 namespace Assets.Game.Core.Prefs
 {
     /// <summary>
-    /// Caches one serialized object after its first read. With no factory, the constructor saves a
-    /// fresh new T at once, overwriting any stored value, and the value is never read from prefs.
+    /// Caches one serialized object after its first read. With no factory, a missing or damaged
+    /// value is a fresh new T.
     /// </summary>
     public class PrefsOne<T> where T : ISerialize, new()
     {
@@ -24,9 +24,7 @@ namespace Assets.Game.Core.Prefs
 
             if (_defaultCtor == null)
             {
-                _value = new T();
-                _isInit = true;
-                Submit();
+                _defaultCtor = () => new T();
             }
         }
 

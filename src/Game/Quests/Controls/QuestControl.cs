@@ -47,9 +47,11 @@ namespace Assets.Game.Quests.Controls
             CountText.color = ColorTool.NotActiveTickColor;
             if (_count > 0)
             {
-                // Subscribing happens only when the count is above zero; unsubscribing happens
-                // only on disable.
                 GameTime.TickSubscribe(this);
+            }
+            else
+            {
+                GameTime.TickUnSubscribe(this);
             }
         }
 
