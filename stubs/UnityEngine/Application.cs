@@ -115,6 +115,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseFrame && !mouseLastFrame; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseFrame && mouseLastFrame; }
         public static bool GetKey(KeyCode key) { return frameHeld.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return frameHeld.Contains(key) && !heldLastFrame.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !frameHeld.Contains(key) && heldLastFrame.Contains(key); }
 
         internal static void BeginFrame()

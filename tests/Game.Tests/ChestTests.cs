@@ -47,6 +47,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStarsChestWithMoreStarsThanItNeedsOpensOnTheNextVisit()
+        {
+            Isolated.Run(typeof(ChestTests), nameof(VisitAFullStarsChest));
+        }
+
+        private static void VisitAFullStarsChest()
+        {
+            var player = Player.AtLevelMap();
+            var chest = PokemonTool.StarsChest.GetValue();
+            chest.LockedTime = DateTime.Now.AddSeconds(-1);
+            PokemonTool.StarsChest.Submit();
+            player.Do("click LevelsFrame/MenuButton", "click SplashFrame/PlayButton");
+            // Eighteen stars won since, for a chest of 15: the count runs up to 15, and the next
+            // visit finds it full.
+            SetLevels(6, 3);
+            player.Do("click LevelsFrame/MenuButton", "click SplashFrame/PlayButton", "wait 1.5");
+            Assert.DoesNotContain("popup OpenChestFrame", string.Join("\n", player.Session.Describe(false)));
+            player.Do("click LevelsFrame/MenuButton", "click SplashFrame/PlayButton");
+            Assert.Contains("popup OpenChestFrame", string.Join("\n", player.Session.Describe(false)));
+            player.NoErrors();
+        }
+
+        [Fact]
         public void StarsWonOnThePageFindItsHiddenCreature()
         {
             Isolated.Run(typeof(ChestTests), nameof(FindTheCreature));

@@ -112,6 +112,12 @@ namespace Game.Tests
             {
                 var player = ToSettings(Player.AtLevelMap());
                 Assert.Equal("KOR", Label("SettingsFrame/LangDescription").text);
+                // Escape held for a few frames on the list goes back to the settings, no further.
+                player.Do("click SettingsFrame/LangButton");
+                Input.SetKey(KeyCode.Escape, true);
+                player.Wait(0.1f);
+                Input.SetKey(KeyCode.Escape, false);
+                Assert.Equal("screen: SettingsFrame", player.Screen);
                 player.Do("click SettingsFrame/LangButton", "click LanguageFrame/tr");
                 Assert.Equal("TUR", Label("SettingsFrame/LangDescription").text);
                 player.Do("click SettingsFrame/RightButton");

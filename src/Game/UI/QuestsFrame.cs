@@ -23,9 +23,7 @@ namespace Assets.Game.UI
 
         private void Update()
         {
-            // GetKey is true on every frame the key is held, so OnBack can run on several frames
-            // in a row.
-            if (Input.GetKey(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape))
             {
                 OnBack();
             }

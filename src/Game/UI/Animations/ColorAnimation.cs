@@ -44,7 +44,7 @@ namespace Assets.Game.UI.Animations
 
             // Maps the sine into MinUpAndDown..MaxAlpha; with defaults 0.9 and 1 the alpha ranges
             // from 0.9 to 1.
-            float alpha = (MaxAlpha + Mathf.Sin(angle * toDegrees)) / 2;
+            float alpha = (1 + Mathf.Sin(angle * toDegrees)) / 2;
             alpha = MinUpAndDown + alpha * (MaxAlpha - MinUpAndDown);
 
             _img.color = new Color(_beginColor.r, _beginColor.g, _beginColor.b, alpha);

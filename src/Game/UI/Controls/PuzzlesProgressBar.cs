@@ -72,7 +72,7 @@ namespace Assets.Game.UI.Controls
             if (upgradeContract == null)
             {
                 // -1 marks "no next upgrade". Any non-negative value then compares as max, and the
-                // width ratio becomes negative, which the clamp turns into a full bar.
+                // bar is drawn full.
                 _maxValue = -1;
             }
             else
@@ -108,7 +108,7 @@ namespace Assets.Game.UI.Controls
             _currentValue = currentValue;
             // w is the empty fraction. For example, 3 of 10 gives 0.7, and the value image is
             // shrunk from the right by 70% of the bar width.
-            var w = 1 - Mathf.Min(1, _currentValue / _maxValue);
+            var w = _maxValue < 0 ? 0 : 1 - Mathf.Min(1, _currentValue / _maxValue);
 
             ValueTr.offsetMax = new Vector2(w * Tr.rect.width * -1, 0);
 
@@ -128,7 +128,7 @@ namespace Assets.Game.UI.Controls
         void OnIntValueChanged(int currentValue)
         {
             _currentValue = currentValue;
-            CountText.text = string.Format("{0} / {1}", Convert.ToInt32(_currentValue), Convert.ToInt32(_maxValue));
+            CountText.text = string.Format("{0} / {1}", Convert.ToInt32(_currentValue), Convert.ToInt32(_maxValue < 0 ? _currentValue : _maxValue));
         }
     }
 }

@@ -191,12 +191,12 @@ namespace Assets.Game.UI.Controls
             var currentStars = Mathf.Min(_needStarsCount, allStars - contract.BeginStarsCount);
 
             // New stars arrived since the last save: animate from the stored count to the new one
-            // and persist the total so the next check starts from it.
+            // and persist it so the next check starts from it.
             if (_currentStarsCount != currentStars)
             {
                 OpenAnimation.Reset();
                 ValueChangedControl.MoveToValue(_currentStarsCount, currentStars, 0.5f, 1000);
-                contract.CurrentStarsCount = allStars;
+                contract.CurrentStarsCount = contract.BeginStarsCount + currentStars;
                 PokemonTool.StarsChest.Submit();
             }
             else if (_currentStarsCount == _needStarsCount)

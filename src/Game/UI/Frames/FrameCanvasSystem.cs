@@ -237,6 +237,10 @@ namespace Assets.Game.UI.Frames
                     ShowSplash();
                 }
             }
+            else
+            {
+                ShowSplash();
+            }
 
             // Closing any frame releases a frozen board. SkipClick keeps the same tap from
             // reaching the board.

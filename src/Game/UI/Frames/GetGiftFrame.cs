@@ -136,7 +136,7 @@ namespace Assets.Game.UI.Frames
                 CurrencyTool.AppendCurrency(
                     Affilation.None,
                     CurrencyType.Sapphire,
-                    GetSaphiresCount(giftDay),
+                    GetSaphiresCount(giftDay) + PokemonTool.GetCurrentLevelSkillValue(Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.PokemonType.GiftSapphires),
                     0.5f,
                     false);
             }
@@ -180,8 +180,7 @@ namespace Assets.Game.UI.Frames
                 result += CurrencyTool.GetCurrencyString(CurrencyType.Rune0, GetTokenCount(giftDay), CurrencyDockingType.Left)+" ";
             }
 
-            // The sapphire skill bonus is shown as "base+bonus" but GetGift adds only the base
-            // sapphires.
+            // The sapphire skill bonus is shown as "base+bonus", as GetGift adds it.
             if (GetSaphiresCount(giftDay) > 0 ||
                 PokemonTool.GetCurrentLevelSkillValue(Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.PokemonType.GiftSapphires) > 0)
             {

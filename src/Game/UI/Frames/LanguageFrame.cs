@@ -21,10 +21,8 @@ namespace Assets.Game.UI.Frames
 
         private void Update()
         {
-            if (Input.GetKey(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape))
             {
-                // GetKey is true each frame Escape is held, so OnCloseButton can run several
-                // times.
                 FrameCanvasSystem.Instanse.OnCloseButton();
             }
         }

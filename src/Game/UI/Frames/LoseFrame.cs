@@ -34,7 +34,7 @@ namespace Assets.Game.UI.Frames
         public static void CheckNeedMoreHearts()
         {
             if (_instance != null)
-                _instance.ShowVideoButton.SetActive(GamePrefs.IsNeedHearts());
+                _instance.ShowVideoButton.SetActive(GamePrefs.IsHeartRemovable() && GamePrefs.IsNeedHearts());
         }
 
         protected override void OnFrameRefresh()

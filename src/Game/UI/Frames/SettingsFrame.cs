@@ -20,7 +20,7 @@ namespace Assets.Game.UI.Frames
 
         void Update()
         {
-            if (Input.GetKey(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape))
             {
                 FrameCanvasSystem.Instanse.OnCloseButton();
             }

@@ -93,6 +93,7 @@ namespace Assets.Game.UI.Controls.Pokemons
                     }
                     else {
                         SetPageState(page, 1);
+                        _state = 1;
                         _checkAnimation.Process();
                         OpenAnimation.Play();
                         AudioAccess.PlaySound(Assets.Game.Enums.SoundType.OpenChest);
@@ -113,6 +114,7 @@ namespace Assets.Game.UI.Controls.Pokemons
         private void OnBtnClick() {
             // Marked as taken before the chest opens, so the reward cannot be claimed twice.
             SetPageState(_page, 2);
+            _state = 2;
             Btn.interactable = false;
             FrameCanvasSystem.Instanse.OpenChestFrame.OpenNextPageChest();
         }

@@ -75,13 +75,14 @@ namespace Assets.Game.UI.Controls.Pokemons
             _upgradeCountText.text = _count.ToString();
             if (_count > 0) {
                 _img.sprite = SpriteAccess.GetSprite(SpriteType.PokemonButton);
-                // Only a positive count blinks; a count of zero keeps its normal color and is not
-                // subscribed here.
+                // Only a positive count blinks; a count of zero keeps its normal color and leaves
+                // the tick.
                 GameTime.TickSubscribe(this);
             }
 
             else {
                 _img.sprite = SpriteAccess.GetSprite(SpriteType.PokemonButtonDisabled);
+                GameTime.TickUnSubscribe(this);
             }
             // Starts from the not-blinking color so the text never stays in the blinking color.
             OnTick(false);

@@ -53,6 +53,9 @@ namespace Assets.Game.UI.Controls.Pokemons
             if (_count > 0) {
                 GameTime.TickSubscribe(this);
             }
+            else {
+                GameTime.TickUnSubscribe(this);
+            }
             // The chest animation plays only while it is still on its first frame, so it plays
             // once rather than on every refresh.
             if (OpenAnimation.IsFirst())
