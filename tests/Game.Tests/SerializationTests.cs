@@ -119,6 +119,8 @@ namespace Game.Tests
             Assert.True(read[0].Enabled);
             Assert.Equal(-1, read[1].Id);
             Assert.False(read[1].Enabled);
+            // The same records after an XML declaration.
+            Assert.Equal(2, SerializeHelper.DeserializeXml<Flag>("<?xml version=\"1.0\" encoding=\"utf-8\"?>" + xml).Count);
         }
     }
 }

@@ -40,12 +40,14 @@ namespace Game.Tests
             string text = table.SerializeToString();
             string[] lines = text.Split(Environment.NewLine);
             Assert.Equal("Name\tScore\tText\t\t\tLen\tBlocks\t", lines[0]);
-            // Column 3 and 4 are overwritten with column 2's length and 9-character blocks.
-            Assert.Equal("beta\t10\ta text of twenty chr\t20\t2\t", lines[1]);
+            Assert.Equal("beta\t10\ta text of twenty chr\t0\t0\t", lines[1]);
+            // A longest value of exactly 18 characters is still followed by a tab.
+            table.Rows[0][2] = "eighteen character";
+            Assert.Equal("beta\t10\teighteen character\t0\t0\t", table.SerializeToString().Split(Environment.NewLine)[1]);
 
             string values = table.SerializeToValues();
             Assert.Contains("[\"Name\",\"Score\",\"Text\",\"Len\",\"Blocks\",],", values);
-            Assert.Contains("[\"alpha\",9,\"short\",5,0,],", values);
+            Assert.Contains("[\"alpha\",9,\"short\",0,0,],", values);
 
             string request = new ConditionalFormat(table, "=A1>0", "\"backgroundColor\":{}").GetRequest();
             Assert.Contains("\"sheetId\":42,\"startRowIndex\":1,\"endRowIndex\":4,\"startColumnIndex\":0,\"endColumnIndex\":5", request);

@@ -115,19 +115,11 @@ namespace Assets.GameIntegration.Core
                     {
                         maxString = length;
                     }
-                    // Overwrites columns 3 and 4 with the length of column 2 and its count of
-                    // whole 9-character blocks, e.g. 20 characters gives "20" and "2". This needs
-                    // at least 5 columns and runs before those columns are measured.
-                    if (col == 2)
-                    {
-                        Rows[row][col + 1] = length.ToString();
-                        Rows[row][col + 2] = Mathf.FloorToInt(length / 9f).ToString();
-                    }
                 }
 
-                // Column width in 9-character tab stops, rounded up: a longest value of 20 gives
-                // 3.
-                segmentsCounts.Add(Mathf.CeilToInt(maxString / 9f));
+                // Column width in 9-character tab stops, past the longest value: 20 gives 3, and
+                // 18 gives 3 too, so a tab always follows it.
+                segmentsCounts.Add(Mathf.FloorToInt(maxString / 9f) + 1);
             }
 
             StringBuilder builder = new StringBuilder();

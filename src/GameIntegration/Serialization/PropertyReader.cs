@@ -334,7 +334,7 @@ namespace Assets.GameIntegration.Serialization
         {
             if (!CheckPropertyIndex(propertyIndex)) return default(T);
             string enumValue = _reader.ReadString();
-            if (!_skipEnumErrors)
+            if (_skipEnumErrors)
             {
                 bool exists = Enum.IsDefined(typeof(T), enumValue);
                 if (!exists)

@@ -31,7 +31,7 @@ namespace Assets.GameIntegration.Serialization
         public static List<T> DeSerialize<T>(byte[] bytes)
             where T : ISerialize, new()
         {
-            IPropertyReader reader = new Assets.GameIntegration.Serialization.PropertyReader(typeof(T), bytes, false);
+            IPropertyReader reader = new Assets.GameIntegration.Serialization.PropertyReader(typeof(T), bytes, true);
             List<T> list = reader.ReadList<T>(0);
 
             reader.CheckErrors();
@@ -45,7 +45,7 @@ namespace Assets.GameIntegration.Serialization
 
         public static List<ISerialize> DeSerialize(Type type, byte[] bytes)
         {
-            IPropertyReader reader = new Assets.GameIntegration.Serialization.PropertyReader(type, bytes, false);
+            IPropertyReader reader = new Assets.GameIntegration.Serialization.PropertyReader(type, bytes, true);
             List<ISerialize> list = reader.ReadList(type, 0);
 
             reader.CheckErrors();
@@ -57,7 +57,7 @@ namespace Assets.GameIntegration.Serialization
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
             doc.XmlResolver = null;
             doc.LoadXml(xml);
-            var data = doc.ChildNodes[0].ChildNodes;
+            var data = doc.DocumentElement.ChildNodes;
 
             var reader = new XmlPropertyReader(typeof(T), data);
             return reader.ReadList<T>(0);

@@ -90,7 +90,7 @@ namespace Assets.Game.Quests.Base
             {
                 try
                 {
-                    var reader = new PropertyReader(GetType(), data, false);
+                    var reader = new PropertyReader(GetType(), data, true);
                     // The save holds a list written under id 0, so this instance is wrapped in a
                     // one-item list to be filled in place.
                     var questList = new List<QuestBase> { this };
