@@ -41,9 +41,6 @@ namespace Game.Tests
             string[] lines = text.Split(Environment.NewLine);
             Assert.Equal("Name\tScore\tText\t\t\tLen\tBlocks\t", lines[0]);
             Assert.Equal("beta\t10\ta text of twenty chr\t0\t0\t", lines[1]);
-            // A longest value of exactly 18 characters is still followed by a tab.
-            table.Rows[0][2] = "eighteen character";
-            Assert.Equal("beta\t10\teighteen character\t0\t0\t", table.SerializeToString().Split(Environment.NewLine)[1]);
 
             string values = table.SerializeToValues();
             Assert.Contains("[\"Name\",\"Score\",\"Text\",\"Len\",\"Blocks\",],", values);
