@@ -197,8 +197,10 @@ namespace Assets.Game.Queue
             for (var i = 0; i < info.Queue.Count; i++)
             {
                 var ballId = info.Queue[i];
-                if (ballId != -1)
-                    _queue.Add(BallCollection.Balls[ballId]);
+                // With a ball selected, NextQueueBall does not run to clear empty slots, so they
+                // are left out here; the queue refills once its balls are in place.
+                if (ballId != -1 || SelectedBall == null)
+                    _queue.Add(ballId == -1 ? null : BallCollection.Balls[ballId]);
             }
 
             if (SelectedBall == null)
