@@ -21,10 +21,7 @@ namespace Game.Tests
         private static void OpenTheStarsChest()
         {
             var player = Player.AtLevelMap();
-            // The first chest's lock, half an hour from the first start, is over.
-            var chest = PokemonTool.StarsChest.GetValue();
-            chest.LockedTime = DateTime.Now.AddSeconds(-1);
-            PokemonTool.StarsChest.Submit();
+            EndTheStarsChestsLock();
             player.Do("click LevelsFrame/MenuButton", "click SplashFrame/PlayButton");
             Assert.Contains("StarsText: 0 / 15", player.Output.ToString());
             player.Do("click LevelsFrame/StarsChest");
@@ -55,9 +52,7 @@ namespace Game.Tests
         private static void VisitAFullStarsChest()
         {
             var player = Player.AtLevelMap();
-            var chest = PokemonTool.StarsChest.GetValue();
-            chest.LockedTime = DateTime.Now.AddSeconds(-1);
-            PokemonTool.StarsChest.Submit();
+            EndTheStarsChestsLock();
             player.Do("click LevelsFrame/MenuButton", "click SplashFrame/PlayButton");
             // Eighteen stars won since, for a chest of 15: the count runs up to 15, and the next
             // visit finds it full.
@@ -124,6 +119,14 @@ namespace Game.Tests
             player.Do("press 10 10", "release 10 10", "click LevelsFrame/MenuButton", "click SplashFrame/PlayButton", "click LevelsFrame/HiddenPokemon/ChestBtn");
             Assert.Equal(2, player.Output.ToString().Split("not clickable: LevelsFrame/HiddenPokemon/ChestBtn").Length - 1);
             player.NoErrors();
+        }
+
+        /// <summary>The first chest's lock, half an hour from the first start, is over.</summary>
+        private static void EndTheStarsChestsLock()
+        {
+            var chest = PokemonTool.StarsChest.GetValue();
+            chest.LockedTime = DateTime.Now.AddSeconds(-1);
+            PokemonTool.StarsChest.Submit();
         }
 
         /// <summary>The first levels won with the given stars, as the game stores them.</summary>
