@@ -22,10 +22,10 @@ namespace Assets.Game.Queue
             if (_digits.Count == 0)
                 foreach (Transform child in gameObject.transform)
                 {
-                    var particle = child.GetComponent<Digit>();
+                    var digit = child.GetComponent<Digit>();
 
-                    particle.gameObject.SetActive(false);
-                    _digits.Add(particle);
+                    digit.gameObject.SetActive(false);
+                    _digits.Add(digit);
                 }
         }
 
@@ -44,13 +44,13 @@ namespace Assets.Game.Queue
         {
             for (var i = 0; i < _digits.Count; i++)
             {
-                var debri = _digits[i];
+                var digit = _digits[i];
 
                 // Takes the first inactive digit; when all are busy, the score is not shown.
-                if (debri.gameObject.activeSelf) continue;
+                if (digit.gameObject.activeSelf) continue;
 
-                debri.gameObject.SetActive(true);
-                debri.SetScore(pos, score,color);
+                digit.gameObject.SetActive(true);
+                digit.SetScore(pos, score,color);
 
                 return;
             }

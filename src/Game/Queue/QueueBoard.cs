@@ -375,10 +375,10 @@ namespace Assets.Game.Queue
         {
             while (SelectedBall == null)
             {
-                Ball todo = _queue[0];
-                if (todo != null)
-                    todo.SetLayer(LayerType.Queued);
-                SelectedBall = todo;
+                Ball nextBall = _queue[0];
+                if (nextBall != null)
+                    nextBall.SetLayer(LayerType.Queued);
+                SelectedBall = nextBall;
                 _queue.RemoveAt(0);
                 RefreshPositions();
             }
@@ -472,13 +472,13 @@ namespace Assets.Game.Queue
 
         private void AppendNextToQueue(Vector3 pos)
         {
-            var isVisibleMoney = false;
+            var isForceDark = false;
             if (BallContainer.Instanse.IsPressVisible() && BallCollection.GameCount < 28 && _blackAtEndRandom.IsGoodTry())
             {
-                isVisibleMoney = true;
+                isForceDark = true;
             }
             
-            Ball nextBall = BallContainer.Instanse.CreateBall(pos, _tr, BallState.Queue, SpecState.Simple, isForceDark: isVisibleMoney);
+            Ball nextBall = BallContainer.Instanse.CreateBall(pos, _tr, BallState.Queue, SpecState.Simple, isForceDark: isForceDark);
             nextBall.SetLayer(LayerType.Queue);
             _queue.Add(nextBall);
         }
