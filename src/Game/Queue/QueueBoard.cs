@@ -108,8 +108,6 @@ namespace Assets.Game.Queue
                 return;
             }
 
-            DateTime now = DateTime.Now;
-
             if (Input.GetMouseButtonDown(0) && Camera.main != null && SelectedBall != null)
             {
                 Launcher.RayBegin();
