@@ -133,7 +133,7 @@ namespace Assets.Game.Contracts
             for (int i = 0; i < BallCollection.Balls.Length; i++)
             {
                 Ball ball = BallCollection.Balls[i];
-                if (!(ball == null))
+                if (ball != null)
                 {
                     list.Add(ball.Serialize());
                 }
@@ -149,7 +149,7 @@ namespace Assets.Game.Contracts
             {
                 // Only balls in the Game state change freeze, while the static flag is set
                 // regardless.
-                if (!(BallCollection.Balls[i] == null) && BallCollection.Balls[i].State == BallState.Game)
+                if (BallCollection.Balls[i] != null && BallCollection.Balls[i].State == BallState.Game)
                 {
                     BallCollection.Balls[i].SetFreeze(isFreeze);
                 }
@@ -167,7 +167,7 @@ namespace Assets.Game.Contracts
             for (int i = 0; i < BallCollection.Balls.Length; i++)
             {
                 Ball ball = BallCollection.Balls[i];
-                if (!(ball == null) && ball.State == BallState.Dead && ball.UpdatedTime > dateTime)
+                if (ball != null && ball.State == BallState.Dead && ball.UpdatedTime > dateTime)
                 {
                     result = ball;
                     dateTime = ball.UpdatedTime;
@@ -186,7 +186,7 @@ namespace Assets.Game.Contracts
             while (i < BallCollection.Balls.Length)
             {
                 Ball ball = BallCollection.Balls[i];
-                if (!(ball == null) && ball.SpecState != SpecState.Simple && !ball.IsKinematic)
+                if (ball != null && ball.SpecState != SpecState.Simple && !ball.IsKinematic)
                 {
                     ball.State = BallState.Dead;
                 }
@@ -203,7 +203,7 @@ namespace Assets.Game.Contracts
             for (int i = 0; i < BallCollection.Balls.Length; i++)
             {
                 Ball ball = BallCollection.Balls[i];
-                if (!(ball == null))
+                if (ball != null)
                 {
                     ball.Joints.RenderAsDead(ball.SpecState, true);
                 }
@@ -220,7 +220,7 @@ namespace Assets.Game.Contracts
             for (int i = 0; i < BallCollection.Balls.Length; i++)
             {
                 Ball ball = BallCollection.Balls[i];
-                if (!(ball == null) && ball.SpecState != SpecState.Simple && ball.SpecState != SpecState.Multy && !ball.IsKinematic)
+                if (ball != null && ball.SpecState != SpecState.Simple && ball.SpecState != SpecState.Multy && !ball.IsKinematic)
                 {
                     return true;
                 }
@@ -238,7 +238,7 @@ namespace Assets.Game.Contracts
             for (int i = 0; i < BallCollection.Balls.Length; i++)
             {
                 Ball ball = BallCollection.Balls[i];
-                if (!(ball == null) && ball.SpecState != SpecState.Simple && ball.SpecState != SpecState.Multy)
+                if (ball != null && ball.SpecState != SpecState.Simple && ball.SpecState != SpecState.Multy)
                 {
                     BallCollection.Balls[i].CheckState();
                     flag = true;
