@@ -78,17 +78,17 @@ namespace Assets.Game.Contracts
         /// </summary>
         private static Ball GetBall(int index)
         {
-            int id = 0;
+            int found = 0;
             for (int i = 0; i < Balls.Length; i++)
             {
                 Ball ball = Balls[i];
                 if (ball != null)
                 {
-                    if (id == index)
+                    if (found == index)
                     {
                         return ball;
                     }
-                    id++;
+                    found++;
                 }
             }
             return null;
@@ -234,17 +234,17 @@ namespace Assets.Game.Contracts
         /// </summary>
         public static void SpecBallCheck()
         {
-            bool flag = false;
+            bool hasSpecBalls = false;
             for (int i = 0; i < BallCollection.Balls.Length; i++)
             {
                 Ball ball = BallCollection.Balls[i];
                 if (ball != null && ball.SpecState != SpecState.Simple && ball.SpecState != SpecState.Multy)
                 {
                     BallCollection.Balls[i].CheckState();
-                    flag = true;
+                    hasSpecBalls = true;
                 }
             }
-            if (flag)
+            if (hasSpecBalls)
             {
                 AudioAccess.PlaySound(SoundType.BombTick, false);
             }
@@ -355,7 +355,7 @@ namespace Assets.Game.Contracts
         /// </summary>
         public static bool IsMaxTypes()
         {
-            int id = -1;
+            int firstTypeId = -1;
             for (int i = 0; i < Balls.Length; i++)
             {
                 Ball ball = Balls[i];
@@ -363,13 +363,13 @@ namespace Assets.Game.Contracts
                 if (ball == null)
                     continue;
 
-                if (id == -1)
+                if (firstTypeId == -1)
                 {
-                    id = ball.TypeId;
+                    firstTypeId = ball.TypeId;
                 }
                 else
                 {
-                    if (id != ball.TypeId)
+                    if (firstTypeId != ball.TypeId)
                         return true;
                 }
             }
@@ -421,13 +421,13 @@ namespace Assets.Game.Contracts
         public static int GetGameTypesCount()
         {
             bool[] types = GetGameTypes();
-            int id = 0;
+            int count = 0;
             for (int i = 0; i < types.Length; i++)
             {
                 if (types[i])
-                    id++;
+                    count++;
             }
-            return id;
+            return count;
         }
     }
 }
