@@ -205,8 +205,8 @@ namespace Assets.Game.Contracts
                     continue;
                 }
 
-                var position2 = ball.GetWorldPosition();
-                var distance = Vector2.Distance(position2, position);
+                var ballPosition = ball.GetWorldPosition();
+                var distance = Vector2.Distance(ballPosition, position);
                 if (distance > maxDistanse)
                 {
                     RemoveJoint(ballId);
@@ -450,7 +450,7 @@ namespace Assets.Game.Contracts
             var maxX = float.MinValue;
             var maxY = float.MinValue;
             mineCount = 0;
-            int max = 0;
+            int maxCount = 0;
             for (int i = 0; i < BallStack.Count; i++)
             {
                 var ball = BallStack.Index[i];
@@ -487,8 +487,8 @@ namespace Assets.Game.Contracts
                     case SpecState.Electro:
                         ball.IsDeadAsElectro = true;
                         // Plain lightning strikes up to six more non-glass balls.
-                        max = 6;
-                        ball.Joints.AppendElectroToBallStack(BallStack, ref max);
+                        maxCount = 6;
+                        ball.Joints.AppendElectroToBallStack(BallStack, ref maxCount);
                         ball.Joints.RenderAsDead(SpecState.Electro);
                         mineCount++;
                         break;
@@ -500,8 +500,8 @@ namespace Assets.Game.Contracts
                     case SpecState.SpecElectro:
                         ball.IsDeadAsElectro = true;
                         // Minus one because the source ball counts toward the skill value.
-                        max = PokemonTool.GetCurrentLevelSkillValue(PokemonType.ChainLightning) - 1;
-                        ball.Joints.AppendElectroToBallStack(BallStack, ref max);
+                        maxCount = PokemonTool.GetCurrentLevelSkillValue(PokemonType.ChainLightning) - 1;
+                        ball.Joints.AppendElectroToBallStack(BallStack, ref maxCount);
                         ball.Joints.RenderAsDead(SpecState.Electro);
                         mineCount++;
                         break;
@@ -518,8 +518,8 @@ namespace Assets.Game.Contracts
             }
 
             var min = new Vector2(minX, minY);
-            var max2 = new Vector2(maxX, maxY);
-            var delta = max2 - min;
+            var max = new Vector2(maxX, maxY);
+            var delta = max - min;
             // Midpoint of the box; for corners (0,0) and (4,2) this is (2,1).
             middlePoint = min + delta * 0.5f;
             RemoveAllJoints(maxSpecState);
