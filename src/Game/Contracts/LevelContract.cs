@@ -23,16 +23,16 @@ namespace Assets.Game.Contracts
         /// Compares row counts and then cells by this level's row lengths; a shorter row in the
         /// other level throws.
         /// </summary>
-        public bool IsEqual(LevelContract l2)
+        public bool IsEqual(LevelContract other)
         {
-            if (this.Rows.Count != l2.Rows.Count)
+            if (this.Rows.Count != other.Rows.Count)
                 return false;
 
             for (int i = 0; i < Rows.Count; i++)
             {
                 for (int j = 0; j < Rows[i].Length; j++)
                 {
-                    if (Rows[i][j] != l2.Rows[i][j])
+                    if (Rows[i][j] != other.Rows[i][j])
                     {
                         return false;
                     }
@@ -69,15 +69,15 @@ namespace Assets.Game.Contracts
             var result = new List<LevelContract>();
             using (var stream = new MemoryStream(Resources.Load<TextAsset>("Levels/Shema599").bytes))
             {
-                int prev = 0;
+                int maxRowCount = 0;
                 // Reads levels until the data ends; a truncated final row is filled with 255,
                 // since ReadByte returns -1 there.
                 while (stream.Position < stream.Length)
                 {
                     var count = stream.ReadByte();
-                    if (count > prev)
+                    if (count > maxRowCount)
                     {
-                        prev = count;
+                        maxRowCount = count;
                     }
 
                     var rows = new List<byte[]>();
@@ -144,10 +144,10 @@ namespace Assets.Game.Contracts
         public override string ToString()
         {
             var result = string.Empty;
-            bool swich = false;
+            bool isOffsetRow = false;
             foreach (var row in Rows)
             {
-                if (swich)
+                if (isOffsetRow)
                 {
                     result += "0";
                 }
@@ -158,7 +158,7 @@ namespace Assets.Game.Contracts
                 }
 
                 result += "\r\n";
-                swich = !swich;
+                isOffsetRow = !isOffsetRow;
             }
 
             return result;
