@@ -47,14 +47,14 @@ namespace Assets.Game.Contracts
                     return _dublicateId;
                 }
 
-                int rnd = count == 1 ? 0 : NextInt(0, count);
+                int pickedIndex = count == 1 ? 0 : NextInt(0, count);
 
                 count = 0;
                 for (int i = 0; i < types.Length; i++)
                 {
                     if (types[i])
                     {
-                        if (count == rnd)
+                        if (count == pickedIndex)
                             return i;
                         count++;
                     }
