@@ -370,9 +370,9 @@ public class Ball : MonoBehaviour
 
         // Six is the size of the SpringJoint2D pool built in CheckCaches; a ball with no free slot
         // is killed instead of joined and the end-game check is rerun.
-        if (Joints.JointCount >= 6 || ball.Joints.JointCount >= 6)
+        if (Joints.JointCount >= JointCollection.MaxJointsCount || ball.Joints.JointCount >= JointCollection.MaxJointsCount)
         {
-            if (Joints.JointCount >= 6)
+            if (Joints.JointCount >= JointCollection.MaxJointsCount)
             {
                 SpecState damagedSpecState;
                 Vector2 deadBallDirection;
@@ -380,7 +380,7 @@ public class Ball : MonoBehaviour
                 Joints.SetAsDied(out damagedSpecState, out deadBallDirection, out hitJointId);
             }
 
-            if (ball.Joints.JointCount >= 6)
+            if (ball.Joints.JointCount >= JointCollection.MaxJointsCount)
             {
                 SpecState damagedSpecState;
                 Vector2 deadBallDirection;
@@ -603,7 +603,7 @@ public class Ball : MonoBehaviour
         {
             // Builds a fixed pool of six disabled spring joints; JointCollection works only within
             // this pool.
-            var toJoints = new SpringJoint2D[6];
+            var toJoints = new SpringJoint2D[JointCollection.MaxJointsCount];
             for (var i = 0; i < toJoints.Length; i++)
             {
                 var joint = _tr.gameObject.AddComponent<SpringJoint2D>();
