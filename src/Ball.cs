@@ -309,7 +309,7 @@ public class Ball : MonoBehaviour
         }
 
         // Only layer 8 balls join; queued and queue balls never form joints.
-        if (gameObject.layer != 8 || ball.gameObject.layer != 8)
+        if (gameObject.layer != (int)LayerType.Balls || ball.gameObject.layer != (int)LayerType.Balls)
         {
             return false;
         }
@@ -486,7 +486,7 @@ public class Ball : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collider)
     {
-        if (gameObject.layer != 8)
+        if (gameObject.layer != (int)LayerType.Balls)
         {
             return;
         }
@@ -675,7 +675,7 @@ public class Ball : MonoBehaviour
                 _tr.rotation = Quaternion.identity;
                 _tr.SetParent(BallContainer.Instanse._tr);
                 _tr.localScale = Vector3.one;
-                _realCollider.gameObject.layer = 13;
+                _realCollider.gameObject.layer = (int)LayerType.WallCollision;
                 _sprite.sortingOrder = 3;
                 break;
             case LayerType.Queued:
