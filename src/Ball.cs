@@ -119,7 +119,7 @@ public class Ball : MonoBehaviour
             IsFromQueue = IsFromQueue,
             IsKinematic = IsKinematic,
             IsRbKinematic = _rb.isKinematic,
-            LayerType = (LayerType) (byte) gameObject.layer,
+            LayerType = (LayerType)gameObject.layer,
             Position = _tr.position,
             SpecState = SpecState,
             State = State,
