@@ -38,7 +38,7 @@ namespace Assets.Game.Contracts.Infos
             NeedStarsInfo info = new NeedStarsInfo()
             {
                 LevelFromIndex = 0,
-                LevelToIndex = 30000,
+                LevelToIndex = GamePrefs.LevelCount,
                 NeedStarsCount = needStarsCount
             };
             SetStars(info);
@@ -53,8 +53,8 @@ namespace Assets.Game.Contracts.Infos
         {
             NeedStarsInfo info = new NeedStarsInfo()
             {
-                LevelFromIndex = page * 16,
-                LevelToIndex = (page + 1) * 16,
+                LevelFromIndex = page * GamePrefs.PageCount,
+                LevelToIndex = (page + 1) * GamePrefs.PageCount,
                 NeedStarsCount = needStarsCount
             };
             SetStars(info);
