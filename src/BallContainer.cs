@@ -329,8 +329,8 @@ public class BallContainer : MonoBehaviour
             FirebaseTool.LogLevelBegin(level);
         }
         
-        int MaxSeconds = GamePrefs.GetTimeSeconds(score);
-        PointBar.BeginGame(ballCount, score, MaxSeconds, isFromLevels);
+        int maxSeconds = GamePrefs.GetTimeSeconds(score);
+        PointBar.BeginGame(ballCount, score, maxSeconds, isFromLevels);
         QueueBoard.Instanse.InitQueue();
         GamePrefs.DeleteSavedGame();
         if (AdHelper.ShowInterstetial())
