@@ -369,11 +369,11 @@ public class BallContainer : MonoBehaviour
 
     private int CalcBallCount(int levelBallCount, int maxLineCount)
     {
-        float value = (maxLineCount / 2f);
+        float halfLineCount = (maxLineCount / 2f);
         // Half of the lines hold 6 balls and half hold 7. Convert.ToInt32 rounds to even, so 5
         // lines gives 2.5*6 = 15 and 2.5*7 = 17.5, which rounds to 18. The force term is added on
         // top of that.
-        return Convert.ToInt32(value * 6) + Convert.ToInt32(value * 7) + levelBallCount + Convert.ToInt32(GamePrefs.GetCurrentForceMax(GamePrefs.SelectedLevel) * maxLineCount*0.7f);
+        return Convert.ToInt32(halfLineCount * 6) + Convert.ToInt32(halfLineCount * 7) + levelBallCount + Convert.ToInt32(GamePrefs.GetCurrentForceMax(GamePrefs.SelectedLevel) * maxLineCount*0.7f);
     }
 
     public void OnGameEnd()
