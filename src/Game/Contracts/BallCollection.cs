@@ -162,15 +162,15 @@ namespace Assets.Game.Contracts
         /// </summary>
         public static Ball GetMaxUpdateTime()
         {
-            DateTime dateTime = DateTime.MinValue;
+            DateTime maxTime = DateTime.MinValue;
             Ball result = null;
             for (int i = 0; i < BallCollection.Balls.Length; i++)
             {
                 Ball ball = BallCollection.Balls[i];
-                if (ball != null && ball.State == BallState.Dead && ball.UpdatedTime > dateTime)
+                if (ball != null && ball.State == BallState.Dead && ball.UpdatedTime > maxTime)
                 {
                     result = ball;
-                    dateTime = ball.UpdatedTime;
+                    maxTime = ball.UpdatedTime;
                 }
             }
             return result;
