@@ -27,12 +27,12 @@ namespace Assets.Game.Tools
 
         public static int GetPageState(int page)
         {
-            return ObscuredPrefs.GetInt("PageTaked_" + page, 0);
+            return ObscuredPrefs.GetInt("PageTaked_" + page, PokemonPageState.Fail);
         }
 
         public static void SetPageAsOpened(int page)
         {
-            PokemonTool.SetPageState(page, 2);
+            PokemonTool.SetPageState(page, PokemonPageState.Opened);
         }
 
         public static void SetPageState(int page, int value)
