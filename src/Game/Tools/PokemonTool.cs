@@ -740,7 +740,7 @@ namespace Assets.Game.Tools
             {
                 // A newly found helper starts at 4 - MaxLevel, so helpers with fewer levels start
                 // nearer the cap of 4. UpgradeLevel of -1 means not yet found.
-                PokemonTool.UpgradeLevel.SetValue(type, 4 - DataBase.GetPokemons().GetById(type).MaxLevel);
+                PokemonTool.UpgradeLevel.SetValue(type, DataBase.MaxUpradeLevel - DataBase.GetPokemons().GetById(type).MaxLevel);
                 if (FrameCanvasSystem.Instanse != null)
                     FrameCanvasSystem.Instanse.ShowFoundedPokemonFrame(type);
             }
@@ -769,13 +769,13 @@ namespace Assets.Game.Tools
         {
             int level = PokemonTool.UpgradeLevel.GetValue(type);
             // Levels 0-3 can still be upgraded. 4 is the cap, and -1 means not found.
-            return level >= 0 && level < 4;
+            return level >= 0 && level < DataBase.MaxUpradeLevel;
         }
 
         public static bool IsMaxUpgradeLevel(PokemonType type)
         {
             int level = PokemonTool.UpgradeLevel.GetValue(type);
-            return level >= 4;
+            return level >= DataBase.MaxUpradeLevel;
         }
 
         private static int GetTokenLevel(CurrencyType tokenType)
