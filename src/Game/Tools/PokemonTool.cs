@@ -262,7 +262,7 @@ namespace Assets.Game.Tools
                                                                new PokemonStockItemInfo { Sprite = SpriteType.Coins100000, Price = new Price { Type = CurrencyType.Sapphire, Value = 5000 }, GetPrice = new Price { Type = CurrencyType.Coins, Value = 250000 } }});
 
             random = new System.Random(deals.DayIndex * 72);
-            int spriteIndex = random.Next(0, 3);
+            int coinsTokenIndex = random.Next(0, 3);
 
             for (int i = 0; i < 3; i++)
             {
@@ -273,7 +273,7 @@ namespace Assets.Game.Tools
                 Price price;
                 // One of the three token tiers, picked by the day, is sold for coins. The other
                 // two are sold for sapphires.
-                if (i == spriteIndex)//Coins
+                if (i == coinsTokenIndex)//Coins
                     price = new Price { Type = CurrencyType.Coins, Value = DataBase.GetUpgrades().GetById(level).TokenPrice };
                 else
                     price = new Price { Type = CurrencyType.Sapphire, Value = DataBase.GetUpgrades().GetById(level).TokenCristallPrice };
