@@ -64,10 +64,9 @@ namespace Assets.Game.Tools
         /// </summary>
         private static RandomInfo DeserializeRandomInfo(BinaryReader reader)
         {
-            RandomInfo info = null;
             if (reader.ReadByte() == 0)
             {
-                return info;
+                return null;
             }
             return new RandomInfo
             {
