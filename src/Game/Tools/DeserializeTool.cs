@@ -105,13 +105,13 @@ namespace Assets.Game.Tools
         /// </summary>
         private static List<BallInfo> ReadAllBall(BinaryReader reader)
         {
-            int num = reader.ReadInt32();
-            if (num == -1)
+            int count = reader.ReadInt32();
+            if (count == -1)
             {
                 return null;
             }
             List<BallInfo> list = new List<BallInfo>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 list.Add(DeserializeBallInfo(reader));
             }
@@ -120,13 +120,13 @@ namespace Assets.Game.Tools
 
         private static List<RandomInfo> ReadAllRandom(BinaryReader reader)
         {
-            int num = reader.ReadInt32();
-            if (num == -1)
+            int count = reader.ReadInt32();
+            if (count == -1)
             {
                 return null;
             }
             List<RandomInfo> list = new List<RandomInfo>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 list.Add(DeserializeRandomInfo(reader));
             }
@@ -135,13 +135,13 @@ namespace Assets.Game.Tools
 
         private static List<bool> ReadAllBool(BinaryReader reader)
         {
-            int num = reader.ReadInt32();
-            if (num == -1)
+            int count = reader.ReadInt32();
+            if (count == -1)
             {
                 return null;
             }
             List<bool> list = new List<bool>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 list.Add(reader.ReadBoolean());
             }
@@ -150,13 +150,13 @@ namespace Assets.Game.Tools
 
         private static List<int> ReadAllInt(BinaryReader reader)
         {
-            int num = reader.ReadInt32();
-            if (num == -1)
+            int count = reader.ReadInt32();
+            if (count == -1)
             {
                 return null;
             }
             List<int> list = new List<int>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 list.Add(reader.ReadInt32());
             }
