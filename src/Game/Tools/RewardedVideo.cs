@@ -122,9 +122,9 @@ namespace Assets.Game.Tools
             OnShowedVideo();
         }
 
-        private void OnVungleCompleteRewardedVideo(string str, AdFinishedEventArgs obj)
+        private void OnVungleCompleteRewardedVideo(string placementId, AdFinishedEventArgs args)
         {            
-            if (obj.IsCompletedView)
+            if (args.IsCompletedView)
             {
                 OnShowedVideo();
             }            
