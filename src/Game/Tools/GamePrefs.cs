@@ -193,7 +193,7 @@ namespace Assets.Game.Tools
             var lang = ObscuredPrefs.GetString(LanguageKey, LanguageHelper.Convert(Application.systemLanguage).ToString());
             // Stored or system codes that are not LanguageCode names fall back to en.
             if (!Enum.IsDefined(typeof(LanguageCode), lang)) return LanguageCode.en;
-            return (LanguageCode)Enum.Parse(typeof(LanguageCode), (string)lang);
+            return (LanguageCode)Enum.Parse(typeof(LanguageCode), lang);
         }
 
         public static void SaveLanguage(LanguageCode lang)
