@@ -340,8 +340,7 @@ namespace Assets.Game.Tools
 
             // Worked example: levelIndex 20 with LostCount 1 gives 15 - 7/0.7 + 1 = 6, which
             // rounds to 6. The result is clamped to the range 5..15, and losses add at most 3.
-            var result = Convert.ToInt32(Math.Round(Math.Max(min, Math.Min(15, 15 - (levelIndex % 7 + 1) / coeff + Math.Min(3, 1 * LostCount)))));
-            return result;
+            return Convert.ToInt32(Math.Round(Math.Max(min, Math.Min(15, 15 - (levelIndex % 7 + 1) / coeff + Math.Min(3, 1 * LostCount)))));
         }
 
         public static int GetCurrentBlackBallCount(int levelIndex)
@@ -372,8 +371,7 @@ namespace Assets.Game.Tools
             // Worked example: levelIndex 39 gives 39 % 8 = 7, with coeff 3 that is 7/3 = 2.33;
             // with LostCount 1 the result is 1.33, which rounds to 1. The result is clamped to
             // 0..7.
-            var result = Convert.ToInt32(Math.Round(Math.Max(min, Math.Min(max, (levelIndex % 8) / coeff - Math.Min(3, LostCount)))));
-            return result;
+            return Convert.ToInt32(Math.Round(Math.Max(min, Math.Min(max, (levelIndex % 8) / coeff - Math.Min(3, LostCount)))));
         }
 
         public static int GetCurrentForceMax(int levelIndex)
@@ -416,8 +414,7 @@ namespace Assets.Game.Tools
 
             // Worked example: levelIndex 40 gives divider 1.5 and 40 % 7 + 1 = 6, so 10 - 4 = 6.
             // Random loss and win adjustments then apply, and the result is clamped to 6..10.
-            var res = Convert.ToInt32(Math.Round(Math.Max(min, Math.Min(max, max - (index % 7 + 1) / divider + lostAdd - winAdd))));
-            return res;
+            return Convert.ToInt32(Math.Round(Math.Max(min, Math.Min(max, max - (index % 7 + 1) / divider + lostAdd - winAdd))));
         }
 
         public static int GetCurrentTypesCount(int levelIndex)
@@ -859,8 +856,7 @@ namespace Assets.Game.Tools
 
             // The index wraps modulo the schema count, so level 30 with 25 schemas gives schema 5.
             // An empty list would throw a divide-by-zero here.
-            var result = _levels[levelIndex % _levels.Count];
-            return result;
+            return _levels[levelIndex % _levels.Count];
         }
 
         public static int OnWinGame(int levelIndex, byte starsCount)
