@@ -444,10 +444,10 @@ namespace Assets.Game.Tools
                 // unchanged. The stored value is otherwise kept within 0.25..0.55 seconds per
                 // point.
                 int livedSeconds = maxSeconds - secondsLeft;
-                float s = (float)livedSeconds / scores;
+                float secondsPerScore = (float)livedSeconds / scores;
                 // One slot per level position within a page, so there are 16 rolling samples that
                 // GetTimeSeconds averages.
-                _scoresAverages.SetValue(levelIndex % PageCount, Math.Min(0.55f, Math.Max(0.25f, s)));
+                _scoresAverages.SetValue(levelIndex % PageCount, Math.Min(0.55f, Math.Max(0.25f, secondsPerScore)));
             }
         }
 
