@@ -457,10 +457,10 @@ namespace Assets.Game.Tools
             // early-level factor makes it 88.8, and the final 1.1 factor gives 97 after
             // conversion.
             float seconds = levelScore * 0.55f + 0.5f;
-            var averbredScoresAverages = LinqTool.AverageWithoutExtremums(_scoresAverages.GetValues());
-            if (averbredScoresAverages > 0)
+            var averageSecondsPerScore = LinqTool.AverageWithoutExtremums(_scoresAverages.GetValues());
+            if (averageSecondsPerScore > 0)
             {
-                seconds = levelScore * averbredScoresAverages;
+                seconds = levelScore * averageSecondsPerScore;
             }
 
             if (TimeLostCount > 0)
