@@ -908,13 +908,13 @@ namespace Assets.Game.Tools
             // Counts stars only up to the first unplayed level; played levels after a gap are
             // ignored.
             int count = 0;
-            foreach (var v in GetLevels())
+            foreach (var stars in GetLevels())
             {
-                if (v == 0)
+                if (stars == 0)
                 {
                     break;
                 }
-                count += v;
+                count += stars;
             }
             return count;
         }
