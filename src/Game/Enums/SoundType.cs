@@ -1,8 +1,8 @@
 namespace Assets.Game.Enums
 {
 	/// <summary>
-	/// The type is SoundType despite the file name. Star_0 to Star_2 and GlassCrash_01 to
-	/// GlassCrash_03 are consecutive, so an offset from the first works.
+	/// Star_0 to Star_2 and GlassCrash_01 to GlassCrash_03 are consecutive, so an offset from the
+	/// first works.
 	/// </summary>
 	public enum SoundType
 	{
