@@ -121,8 +121,8 @@ namespace Assets.Game.Enviroments
             for (; i < maxCount; i++)
             {
                 Vector2 posTo;
-                var flag = RayNext(posFrom, direction, i, out posTo);
-                if (!flag)
+                var isWallHit = RayNext(posFrom, direction, i, out posTo);
+                if (!isWallHit)
                     break;
 
                 posFrom = posTo;
@@ -161,24 +161,24 @@ namespace Assets.Game.Enviroments
         {
             posTo = Vector2.zero;
             RaycastHit2D hit;
-            var flag = Hit(posFrom, direction, out hit);
+            var isHit = Hit(posFrom, direction, out hit);
 
-            if (!flag)
+            if (!isHit)
                 return false;
 
             if (IsCalcMinCollider)
             {
                 MinColliderBall = GetBallFromHit(hit);
-                RaycastHit2D hit1; 
+                RaycastHit2D sideHit; 
 
                 // A side ray that hits some other unjoined ball sooner means the ball's width
                 // would clip that ball first, so the target is dropped.
-                if (MinColliderBall != null && Hit(posFrom - _rayHalfSizeOffset, direction, out hit1))
-                    if (hit.distance > hit1.distance && IsNotEqualBall(hit1, MinColliderBall))
+                if (MinColliderBall != null && Hit(posFrom - _rayHalfSizeOffset, direction, out sideHit))
+                    if (hit.distance > sideHit.distance && IsNotEqualBall(sideHit, MinColliderBall))
                         MinColliderBall = null;
 
-                if (MinColliderBall != null && Hit(posFrom + _rayHalfSizeOffset, direction, out hit1))
-                    if (hit.distance > hit1.distance && IsNotEqualBall(hit1, MinColliderBall))
+                if (MinColliderBall != null && Hit(posFrom + _rayHalfSizeOffset, direction, out sideHit))
+                    if (hit.distance > sideHit.distance && IsNotEqualBall(sideHit, MinColliderBall))
                         MinColliderBall = null;
 
                 if (MinColliderBall != null)
@@ -195,10 +195,10 @@ namespace Assets.Game.Enviroments
 
             line.transform.position = posTo;
 
-            var layerName = hit.collider.gameObject.layer;
+            var layer = hit.collider.gameObject.layer;
 
             // Only a wall hit lets the ray continue and bounce; any other layer ends the path.
-            return layerName == (int)LayerType.WallCollision;
+            return layer == (int)LayerType.WallCollision;
         }
 
         /// <summary>
@@ -207,11 +207,11 @@ namespace Assets.Game.Enviroments
         /// </summary>
         private bool IsNotEqualBall(RaycastHit2D hit, Ball ball)
         {
-            int iParentTest;
-            if (hit.collider.transform.parent != null && int.TryParse(hit.collider.transform.parent.name, out iParentTest))
+            int parentId;
+            if (hit.collider.transform.parent != null && int.TryParse(hit.collider.transform.parent.name, out parentId))
             {
-                if (iParentTest != ball.Id)
-                    return !ball.Joints.ContainsJoint(iParentTest);
+                if (parentId != ball.Id)
+                    return !ball.Joints.ContainsJoint(parentId);
             }
 
             return false;
@@ -219,9 +219,9 @@ namespace Assets.Game.Enviroments
 
         private Ball GetBallFromHit(RaycastHit2D hit)
         {
-            int iParentTest;
-            if (hit.collider.transform.parent != null && int.TryParse(hit.collider.transform.parent.name, out iParentTest))
-                return BallCollection.Balls[iParentTest];
+            int parentId;
+            if (hit.collider.transform.parent != null && int.TryParse(hit.collider.transform.parent.name, out parentId))
+                return BallCollection.Balls[parentId];
             return null;
         }
 
