@@ -168,10 +168,10 @@ namespace Assets.Game.Enviroments
             if (_tr == null)
                 _tr = gameObject.transform;
 
-            var obj = Instantiate(GetPrefab(type));
-            obj.transform.SetParent(_tr);
+            var instance = Instantiate(GetPrefab(type));
+            instance.transform.SetParent(_tr);
 
-            var atr = obj.GetComponent<ExplosionControl>();
+            var atr = instance.GetComponent<ExplosionControl>();
             return atr;
         }
 
