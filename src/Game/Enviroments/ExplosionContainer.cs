@@ -171,8 +171,7 @@ namespace Assets.Game.Enviroments
             var instance = Instantiate(GetPrefab(type));
             instance.transform.SetParent(_tr);
 
-            var atr = instance.GetComponent<ExplosionControl>();
-            return atr;
+            return instance.GetComponent<ExplosionControl>();
         }
 
         private GameObject GetPrefab(SpecState type)
