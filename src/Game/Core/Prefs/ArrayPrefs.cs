@@ -66,13 +66,13 @@ namespace Assets.Game.Core.Prefs
 
         public void ResetToDefault()
         {
-            var array = GetValues();
-            for (int i = 0; i < array.Length; i++)
+            var values = GetValues();
+            for (int i = 0; i < values.Length; i++)
             {
-                array[i] = _defaultValue;
+                values[i] = _defaultValue;
             }
 
-            SetValues(array);
+            SetValues(values);
         }
 
         /// <summary>

@@ -36,9 +36,9 @@ namespace Assets.Game.Core.Prefs
         public string[] GetAllKeys()
         {
             List<string> keys = new List<string>();
-            foreach (TEnum val in Enum.GetValues(typeof(TEnum)))
+            foreach (TEnum enumValue in Enum.GetValues(typeof(TEnum)))
             {
-                keys.Add(GetKey(val));
+                keys.Add(GetKey(enumValue));
             }
 
             return keys.ToArray();

@@ -78,9 +78,9 @@ namespace Assets.Game.Core.Prefs
             SetValue(_value);
         }
 
-        private void SetValue(T values)
+        private void SetValue(T value)
         {
-            var rawBytes = SerializeHelper.Serialize<T>(values);
+            var rawBytes = SerializeHelper.Serialize<T>(value);
             ObscuredPrefs.SetByteArray(_key, rawBytes);
             ObscuredPrefs.Save();
         }

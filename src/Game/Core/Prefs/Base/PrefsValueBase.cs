@@ -51,13 +51,13 @@ namespace Assets.Game.Core.Prefs.Base
 
         private TValue ConvertToValue(ObscuredByte[] bytesValue)
         {
-            byte[] value = new byte[bytesValue.Length];
-            for (int i = 0; i < value.Length; i++)
+            byte[] bytes = new byte[bytesValue.Length];
+            for (int i = 0; i < bytes.Length; i++)
             {
-                value[i] = bytesValue[i];
+                bytes[i] = bytesValue[i];
             }
 
-            return ConvertToValue(value);
+            return ConvertToValue(bytes);
         }
 
         private byte[] ConvertToBytes(TValue value)
@@ -116,16 +116,16 @@ namespace Assets.Game.Core.Prefs.Base
         /// </summary>
         private ObscuredByte[] ConvertToSecuredBytes(TValue value)
         {
-            byte[] val = ConvertToBytes(value);
-            if (val.Length != GetSize())
+            byte[] bytes = ConvertToBytes(value);
+            if (bytes.Length != GetSize())
             {
-                throw new ArgumentOutOfRangeException(val.Length + " not equal type size " + GetSize());
+                throw new ArgumentOutOfRangeException(bytes.Length + " not equal type size " + GetSize());
             }
 
-            ObscuredByte[] result = new ObscuredByte[val.Length];
+            ObscuredByte[] result = new ObscuredByte[bytes.Length];
             for (int i = 0; i < result.Length; i++)
             {
-                result[i] = val[i];
+                result[i] = bytes[i];
             }
 
             return result;
