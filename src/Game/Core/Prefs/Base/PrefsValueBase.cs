@@ -31,7 +31,7 @@ namespace Assets.Game.Core.Prefs.Base
                 case TypeCode.Boolean:
                     return (TValue) (object) BitConverter.ToBoolean(bytes, 0);
                 case TypeCode.Byte:
-                    return (TValue) (object) (byte) bytes[0];
+                    return (TValue) (object) bytes[0];
                 case TypeCode.DateTime:
                     return (TValue) (object) new DateTime(BitConverter.ToInt64(bytes, 0));
                 case TypeCode.Double:
