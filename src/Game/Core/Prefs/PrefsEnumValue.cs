@@ -62,7 +62,7 @@ namespace Assets.Game.Core.Prefs
         
         private string GetKey(TEnum enumValue)
         {
-            return $"{_key}_{enumValue . ToString()}";;
+            return $"{_key}_{enumValue.ToString()}";
         }
         
         public TValue GetValue(TEnum enumValue)
