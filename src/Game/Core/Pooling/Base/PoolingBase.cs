@@ -179,8 +179,7 @@ namespace Assets.Game.Core.Pooling.Base
         /// </summary>
         public void Destroy(T item)
         {
-            bool remove = ActiveArray.Remove(item);
-            if (remove)
+            if (ActiveArray.Remove(item))
             {
                 _destroyedStacks[item.PrefabType].Enqueue(item);
                 item.OnDestroyItem();
