@@ -1,4 +1,5 @@
 using System;
+using Assets.Game.UI.Controls;
 using UnityEngine;
 
 namespace Assets.Game.Enviroments
@@ -52,15 +53,15 @@ namespace Assets.Game.Enviroments
             {
                 // The magnitude scales with screen height against 854 px and grows with the combo:
                 // ×1 under 3, ×1.5 under 5, ×2 from 5 up.
-                _currentMagnitude = cmagnitude * ((Screen.height) / 854f);
+                _currentMagnitude = cmagnitude * ((Screen.height) / DockingControl.PrevHeight);
             }
             else if (comboCount < 5)
             {
-                _currentMagnitude = cmagnitude * 1.5f * ((Screen.height) / 854f);
+                _currentMagnitude = cmagnitude * 1.5f * ((Screen.height) / DockingControl.PrevHeight);
             }
             else
             {
-                _currentMagnitude = cmagnitude * 2 * ((Screen.height) / 854f);
+                _currentMagnitude = cmagnitude * 2 * ((Screen.height) / DockingControl.PrevHeight);
             }
             IsShake = true;
         }
