@@ -21,9 +21,9 @@ namespace Assets.Game.Enviroments
             }
             else
             {
-                Vector3 v = _tr.position;
-                v[1] += Time.deltaTime * 50;
-                _tr.position = v;
+                Vector3 position = _tr.position;
+                position[1] += Time.deltaTime * 50;
+                _tr.position = position;
             }
         }
 
