@@ -18,7 +18,7 @@ namespace Assets.Game.Core.Pooling.Base
         /// Items in these queues are inactive and are not in ActiveArray; an item lives in exactly
         /// one of the two while the pool owns it.
         /// </summary>
-        Dictionary<PrefabType, Queue<T>> _destroyedStacks = new Dictionary<PrefabType, Queue<T>>();
+        Dictionary<PrefabType, Queue<T>> _destroyedQueues = new Dictionary<PrefabType, Queue<T>>();
         /// <summary>
         /// Every item ever instantiated is kept here by Id, including ones sitting in a recycle
         /// queue, so GetById can return an inactive item.
@@ -95,14 +95,14 @@ namespace Assets.Game.Core.Pooling.Base
         /// </summary>
         protected T CreateItem(PrefabType value)
         {
-            Queue<T> stack;
-            if (_destroyedStacks.TryGetValue(value, out stack) == false)
+            Queue<T> queue;
+            if (_destroyedQueues.TryGetValue(value, out queue) == false)
             {
-                stack = new Queue<T>();
-                _destroyedStacks.Add(value, stack);
+                queue = new Queue<T>();
+                _destroyedQueues.Add(value, queue);
             }
  
-            if (stack.Count == 0)
+            if (queue.Count == 0)
             {
                 T item;
                 if (_parent == null)
@@ -150,7 +150,7 @@ namespace Assets.Game.Core.Pooling.Base
             }
             // A recycled item skips BeginItem and the begin handler because it already ran them
             // when it was first built.
-            T destroyedItem = stack.Dequeue();
+            T destroyedItem = queue.Dequeue();
             ActiveArray.Add(destroyedItem);
             destroyedItem.OnCreateItem();
 
@@ -167,7 +167,7 @@ namespace Assets.Game.Core.Pooling.Base
             {
                 T item = ActiveArray[i];
                 // The queue exists because CreateItem adds one for every prefab it instantiates.
-                _destroyedStacks[item.PrefabType].Enqueue(item);
+                _destroyedQueues[item.PrefabType].Enqueue(item);
                 item.OnDestroyItem();
             }
             ActiveArray.Clear();
@@ -181,7 +181,7 @@ namespace Assets.Game.Core.Pooling.Base
         {
             if (ActiveArray.Remove(item))
             {
-                _destroyedStacks[item.PrefabType].Enqueue(item);
+                _destroyedQueues[item.PrefabType].Enqueue(item);
                 item.OnDestroyItem();
             }
         }
