@@ -32,8 +32,8 @@ namespace Assets.Game.Machines
             if (!_dotText.enabled)
                 _dotText.enabled = true;
 
-            var st = new string('.', _dotCount + 1);
-            _dotText.text = st + TranslateHelper.GetTextValue(LanguageItemType.MENU_CONN) + st;
+            var dots = new string('.', _dotCount + 1);
+            _dotText.text = dots + TranslateHelper.GetTextValue(LanguageItemType.MENU_CONN) + dots;
             _dotCount++;
 
             if (_dotCount > 3)
