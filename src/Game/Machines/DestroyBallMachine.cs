@@ -54,15 +54,15 @@ namespace Assets.Game.Machines
 
         public void AppendRandomBall(SpecState state)
         {
-            var flag = 0;
+            var attempts = 0;
             var ball = BallCollection.GetRandomBall();
             // Only plain in-game, non-kinematic balls of type 0 to 6 can be upgraded. The search
             // gives up after 11 failed picks, so an award can silently not happen.
             while (ball == null || ball.State != BallState.Game || ball.IsKinematic || ball.SpecState != SpecState.Simple || ball.TypeId > 6)
             {
                 ball = BallCollection.GetRandomBall();
-                flag++;
-                if (flag > 10)
+                attempts++;
+                if (attempts > 10)
                 {
                     Debug.Log("Аварийный выход RandomBalls");
                     return;
