@@ -253,9 +253,9 @@ namespace Assets.Game.Machines
 
                 comboScores += comboScores * PokemonTool.GetCurrentLevelSkillValue(PokemonType.Combinator) / 100f;
 
-                _comboScore += (float)comboScores;
+                _comboScore += comboScores;
 
-                AppendScore((float)(scoreBase + comboScores));
+                AppendScore(scoreBase + comboScores);
 
                 // The floating number shows the base score only, not the combo bonus.
                 var text = Convert.ToInt32(scoreBase).ToString();
