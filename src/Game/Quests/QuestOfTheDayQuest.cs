@@ -131,7 +131,7 @@ namespace Assets.Game.Quests
                 case QuestOfTheDayType.Score:
                     // Targets vary with Index through |sin|, which stays in 0..1; score lands in
                     // 1500..3000.
-                    ToObjectives = ScoreCount + Convert.ToInt32(Math.Abs(Math.Sin(Index*10))*1500);
+                    ToObjectives = ScoreCount + Convert.ToInt32(Math.Abs(Math.Sin(Index*10))*ScoreCount);
                     break;
                 case QuestOfTheDayType.Balls:
                     // Balls lands in 225..435, e.g. Index 1 gives 210 + round(0.841*210) + 15 =
