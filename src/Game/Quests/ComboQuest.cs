@@ -21,7 +21,7 @@ namespace Assets.Game.Quests
         public override int CalcPoints()
         {
             // Points grow with Index up to 6: Index 0 or 1 gives 100, Index 6 and above gives 600.
-            return Convert.ToInt32(200 * Math.Max(1, Math.Min(Index, 6)) * 0.5f);
+            return Convert.ToInt32(BaseScoreCount * Math.Max(1, Math.Min(Index, 6)) * 0.5f);
         }
 
         public override QuestType GetQuestType()
