@@ -194,9 +194,9 @@ namespace Assets.Game.Quests.Base
                 case SpecState.None:
                     // Coin quests also add the same amount to quest points, which feed the quest
                     // level bar.
-                    var c = CalcPoints();
-                    QuestPrefs.AppendQuestsPoints(c);
-                    CurrencyTool.AppendCurrency(Affilation.Quests, CurrencyType.Coins, c, 0.5f);
+                    var points = CalcPoints();
+                    QuestPrefs.AppendQuestsPoints(points);
+                    CurrencyTool.AppendCurrency(Affilation.Quests, CurrencyType.Coins, points, 0.5f);
                     break;
                 case SpecState.Simple:
                     CurrencyTool.AppendBombPack(Affilation.Quests, 1);
