@@ -97,12 +97,12 @@ namespace Assets.Game.Quests.Controls
                 TranslateHelper.Translate(child.gameObject);
                 child.gameObject.SetActive(true);
 
-                var qi = child.gameObject.GetComponent<QuestItem>();
-                qi.SetQuest(quests[i]);
+                var questItem = child.gameObject.GetComponent<QuestItem>();
+                questItem.SetQuest(quests[i]);
 
                 // Item heights differ (116 or 200 from QuestItem), so the content height is the
                 // sum of the scaled heights plus an 18 unit gap each.
-                size += qi.Background.sizeDelta.y * scale + space;
+                size += questItem.Background.sizeDelta.y * scale + space;
             }
 
             // Only visible items take part in the layout below; i steps back so no item is skipped
@@ -136,8 +136,8 @@ namespace Assets.Game.Quests.Controls
             else
             {
                 _timeToNextQuest = DateTime.MaxValue;
-                var qs = QuestPrefs.GetQuestsState().GetQuestsArray();
-                foreach (var quest in qs)
+                var allQuests = QuestPrefs.GetQuestsState().GetQuestsArray();
+                foreach (var quest in allQuests)
                 {
                     //исключаем максимально далекие даты
                     if (Math.Abs((DateTime.Now - quest.GetNextQuestTime()).TotalHours) > 1000)
