@@ -173,10 +173,10 @@ namespace Assets.Game.Quests.Controls
 
             // Points earned inside the current level, taken from the distance between the total
             // and that level's threshold.
-            var myCount = Math.Abs(_levelPoints - Math.Abs(_points - _allPoints));
-            QuestPointText.text = string.Format("<color=#276B94>{0}</color>/{1}", myCount, _levelPoints);
+            var pointsInLevel = Math.Abs(_levelPoints - Math.Abs(_points - _allPoints));
+            QuestPointText.text = string.Format("<color=#276B94>{0}</color>/{1}", pointsInLevel, _levelPoints);
             // Capped at 1 so the bar never overfills.
-            Value.fillAmount = Math.Min(1, myCount/(float) _levelPoints);
+            Value.fillAmount = Math.Min(1, pointsInLevel/(float) _levelPoints);
             if (QuestLevelText != null)
             {
                 QuestLevelText.text = (level + 1).ToString();
