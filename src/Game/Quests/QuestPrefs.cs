@@ -244,7 +244,7 @@ namespace Assets.Game.Quests
 
         public static int GetQuestLevel(int points)
         {
-            var value = 0;
+            var totalPoints = 0;
             var levelPoints = 0;
             int i;
 
@@ -253,9 +253,9 @@ namespace Assets.Game.Quests
             for (i = 0; i < int.MaxValue; i++)
             {
                 levelPoints = GetQuestLevelPoints(i);
-                value += levelPoints;
+                totalPoints += levelPoints;
 
-                if (value > points)
+                if (totalPoints > points)
                     break;
             }
 
