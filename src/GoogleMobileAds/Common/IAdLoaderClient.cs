@@ -1,6 +1,5 @@
 using System;
 using GoogleMobileAds.Api;
-using GoogleMobileAds.Common;
 
 namespace GoogleMobileAds.Common
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GoogleMobileAds.Common;
 
 namespace GoogleMobileAds.Common
 {
