@@ -1,5 +1,3 @@
-using TMPro;
-
 namespace TMPro
 {
 	/// <summary>
