@@ -101,7 +101,7 @@ namespace Assets.Game.UI.Frames
                 _selectedLevelIndex = savedGame.LevelIndex;
 
             // Integer division gives the page, for example level index 37 is on page 2.
-            _pageIndex = (_selectedLevelIndex / 16);
+            _pageIndex = (_selectedLevelIndex / GamePrefs.PageCount);
 
             CheckCurrentLevel();
             GooglePlayServicesHelper.AutoSave();
@@ -135,7 +135,7 @@ namespace Assets.Game.UI.Frames
 
             for (int i = 0; i < _items.Count; i++)
             {
-                var index = i + _pageIndex * 16;
+                var index = i + _pageIndex * GamePrefs.PageCount;
                 LevelControl item = _items[i];
                 var levelState = _levels[index];
 
@@ -188,7 +188,7 @@ namespace Assets.Game.UI.Frames
             // 48 is the maximum number of stars on a page: 16 levels at 3 stars each.
             var p = 48;
 
-            var currentMaxLevelIndex = notPlayedLevel / 16;
+            var currentMaxLevelIndex = notPlayedLevel / GamePrefs.PageCount;
             // Any page at or beyond the first unplayed level's page is locked for moving right.
             _isBlockedLevel = currentMaxLevelIndex <= _pageIndex;
             if (_isBlockedLevel)
@@ -222,7 +222,7 @@ namespace Assets.Game.UI.Frames
 
             StarsCountText.gameObject.SetActive(isGone);
             // Shows a 1-based range, for example page 0 reads "1 - 16".
-            PageText.text = string.Format("{0} - {1}", _pageIndex * 16 + 1, (_pageIndex + 1) * 16);
+            PageText.text = string.Format("{0} - {1}", _pageIndex * GamePrefs.PageCount + 1, (_pageIndex + 1) * GamePrefs.PageCount);
         }
 
         public override void OnButtonClick(Button button)
@@ -256,7 +256,7 @@ namespace Assets.Game.UI.Frames
                     // Page 1874 is a hard ceiling. The next clamp allows at most one page past the
                     // first unplayed level's page.
                     _pageIndex = Math.Min(1874, _pageIndex);
-                    _pageIndex = Math.Min(_pageIndex, GamePrefs.GetFirstNotPlayedLevel(_levels) / 16 + 1);
+                    _pageIndex = Math.Min(_pageIndex, GamePrefs.GetFirstNotPlayedLevel(_levels) / GamePrefs.PageCount + 1);
                     CheckCurrentLevel();
                     break;
                 case "LeftButton":
