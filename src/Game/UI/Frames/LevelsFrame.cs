@@ -186,11 +186,11 @@ namespace Assets.Game.UI.Frames
             }
 
             // 48 is the maximum number of stars on a page: 16 levels at 3 stars each.
-            var p = 48;
+            var maxPageStars = 48;
 
-            var currentMaxLevelIndex = notPlayedLevel / GamePrefs.PageCount;
+            var notPlayedPageIndex = notPlayedLevel / GamePrefs.PageCount;
             // Any page at or beyond the first unplayed level's page is locked for moving right.
-            _isBlockedLevel = currentMaxLevelIndex <= _pageIndex;
+            _isBlockedLevel = notPlayedPageIndex <= _pageIndex;
             if (_isBlockedLevel)
             {
                 _isUnLockReadyPage = _isAllLevelsPlayed;
@@ -214,10 +214,10 @@ namespace Assets.Game.UI.Frames
             // shows the count without the "/ 48".
             if (isGone)
             {
-                if (starsCount == p)
+                if (starsCount == maxPageStars)
                     StarsCountText.text = string.Format("<sprite=5><color=#DB8D00>{0}</color>", starsCount);
                 else
-                    StarsCountText.text = string.Format("<sprite=5><color=#DB8D00>{0}</color> / {1}", starsCount, p);
+                    StarsCountText.text = string.Format("<sprite=5><color=#DB8D00>{0}</color> / {1}", starsCount, maxPageStars);
             }
 
             StarsCountText.gameObject.SetActive(isGone);
