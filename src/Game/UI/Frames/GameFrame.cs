@@ -22,7 +22,7 @@ namespace Assets.Game.UI.Frames
         public ButtonAnimation ButtonController;
 
         private BoomButton _boomButton;
-        private GameObject _cancelButtonButton;
+        private GameObject _cancelButton;
 
         private void OnApplicationPause(bool isPaused)
         {
@@ -85,9 +85,9 @@ namespace Assets.Game.UI.Frames
                 _boomButton = gameObject.transform.Find("BoomButton").GetComponent<BoomButton>();
             }
 
-            if (_cancelButtonButton == null)
+            if (_cancelButton == null)
             {
-                _cancelButtonButton = gameObject.transform.Find("CancelBombButton").gameObject;
+                _cancelButton = gameObject.transform.Find("CancelBombButton").gameObject;
             }
 
             HideCancelButton();
@@ -147,12 +147,12 @@ namespace Assets.Game.UI.Frames
 
         public void ShowCancelButton()
         {
-            _cancelButtonButton.SetActive(true);
+            _cancelButton.SetActive(true);
         }
 
         public void HideCancelButton()
         {
-            _cancelButtonButton.SetActive(false);
+            _cancelButton.SetActive(false);
         }
 
         public void DesroyAllBoom()
