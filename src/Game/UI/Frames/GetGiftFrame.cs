@@ -234,11 +234,11 @@ namespace Assets.Game.UI.Frames
 
         private int GetGiftAppendCoinsCount(int giftDay)
         {
-            int val = GiftCoinsCount * (giftDay + 1);
+            int coinsCount = GiftCoinsCount * (giftDay + 1);
 
             // Integer percent with truncation: 1500 coins at 15 gives 225, at 1 gives 15, 501 at 1
             // would give 5.
-            return val * PokemonTool.GetCurrentLevelSkillValue(Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.PokemonType.GiftCoins)/100;
+            return coinsCount * PokemonTool.GetCurrentLevelSkillValue(Assets.GameIntegration.GoogleSheets.NeonBallsDB.Enums.PokemonType.GiftCoins)/100;
         }
 
         private int GetGiftCoinsCount(int giftDay)
