@@ -159,12 +159,12 @@ namespace Assets.Game.UI.Frames
             FrameTypes? result = null;
             // If several frames are open, all are closed but only the last one enumerated is
             // returned.
-            foreach (var key in _frames)
+            foreach (var entry in _frames)
             {
-                if (key.Value.gameObject.activeSelf)
+                if (entry.Value.gameObject.activeSelf)
                 {
-                    key.Value.CloseFrame();
-                    result = key.Key;
+                    entry.Value.CloseFrame();
+                    result = entry.Key;
                 }
             }
 
