@@ -135,7 +135,7 @@ namespace Assets.Game.UI.Frames
             try
             {
                 // Values are read only so the data is loaded now. The results are not used.
-                var upgrades = Assets.GameIntegration.GoogleSheets.NeonBallsDB.DataBase.GetUpgrades();
+                Assets.GameIntegration.GoogleSheets.NeonBallsDB.DataBase.GetUpgrades();
             }
             catch (Exception e)
             {
@@ -143,7 +143,7 @@ namespace Assets.Game.UI.Frames
             }
             try
             {
-                var quests = PokemonTool.DailyDeals.GetValue();
+                PokemonTool.DailyDeals.GetValue();
             }
             catch (Exception e)
             {
