@@ -101,15 +101,15 @@ namespace Assets.Game.UI.Frames
         {
             _isProcess = true;
 
-            int puzzlesModify = PokemonTool.GetCurrentUpgradeContract(_type).PuzzleCount;
+            int neededPuzzles = PokemonTool.GetCurrentUpgradeContract(_type).PuzzleCount;
             // Never spends more pieces than are owned; a forced upgrade with 3 of 10 pieces spends
             // 3.
-            int puzzlesModifyResult = Mathf.Min(puzzlesModify, PokemonTool.Puzzles.GetValue(_type));
+            int spentPuzzles = Mathf.Min(neededPuzzles, PokemonTool.Puzzles.GetValue(_type));
 
             PokemonTool.SpendPuzzles(
                 itemName: itemName,
                 type: _type,
-                count: puzzlesModifyResult);
+                count: spentPuzzles);
 
             PokemonTool.UpgradePokemon(_type);
 
@@ -117,7 +117,7 @@ namespace Assets.Game.UI.Frames
             {
                 // The forced path waits for the progress bar to reach the full count; OnEndChanged
                 // then finishes the upgrade.
-                PuzzlesProgressBar.MoveToValue(puzzlesModify, 1.5f);
+                PuzzlesProgressBar.MoveToValue(neededPuzzles, 1.5f);
             }
             else
             {
