@@ -33,7 +33,7 @@ namespace Assets.Game.UI.Frames.Base
             // Set before subscribing so a re-entrant refresh from a derived hook cannot wire the
             // buttons twice.
             _isBegin = true;
-            SubcribeButtons();
+            SubscribeButtons();
             OnFrameBegin();
         }
 
@@ -104,7 +104,7 @@ namespace Assets.Game.UI.Frames.Base
             }
         }
 
-        private void SubcribeButtons()
+        private void SubscribeButtons()
         {
             for (int i = 0; i < Buttons.Length; i++)
             {
