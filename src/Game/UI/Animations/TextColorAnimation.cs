@@ -18,7 +18,7 @@ namespace Assets.Game.UI.Animations
             _beginColor = _text.color;
         }
 
-        private float toDegrees = 0.017453292f;
+        private float toDegrees = Mathf.Deg2Rad;
         void Update()
         {
             angle += Speed * Time.deltaTime;
