@@ -13,7 +13,7 @@ namespace Assets.Game.UI.Animations
         private float angle;
         private Image _img;
         private Color _beginColor;
-        private float toDegrees = (float)System.Math.PI / 180;
+        private float toRadians = (float)System.Math.PI / 180;
 
         #endregion
 
@@ -44,7 +44,7 @@ namespace Assets.Game.UI.Animations
 
             // Maps the sine into MinUpAndDown..MaxAlpha; with defaults 0.9 and 1 the alpha ranges
             // from 0.9 to 1.
-            float alpha = (1 + Mathf.Sin(angle * toDegrees)) / 2;
+            float alpha = (1 + Mathf.Sin(angle * toRadians)) / 2;
             alpha = MinUpAndDown + alpha * (MaxAlpha - MinUpAndDown);
 
             _img.color = new Color(_beginColor.r, _beginColor.g, _beginColor.b, alpha);

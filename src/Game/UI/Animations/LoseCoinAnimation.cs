@@ -12,7 +12,7 @@ namespace Assets.Game.UI.Animations
         private float angle;
         private Vector3 _beginPos;
         private Transform _tr;
-        private float toDegrees = (float)System.Math.PI / 180;
+        private float toRadians = (float)System.Math.PI / 180;
 
         #endregion
 
@@ -40,7 +40,7 @@ namespace Assets.Game.UI.Animations
                 angle -= 360;
             }
 
-            Vector3 newPos = new Vector3(0, MaxUpAndDown * Mathf.Sin(angle * toDegrees));
+            Vector3 newPos = new Vector3(0, MaxUpAndDown * Mathf.Sin(angle * toRadians));
 
             _tr.localPosition = _beginPos + newPos;
         }

@@ -22,7 +22,7 @@ namespace Assets.Game.UI.Animations
 
         private float maxUpAndDown = 0.18f;
         private float speed = 100;
-        private float toDegrees = (float)System.Math.PI / 180;
+        private float toRadians = (float)System.Math.PI / 180;
 
         #endregion
         
@@ -43,7 +43,7 @@ namespace Assets.Game.UI.Animations
                 angle -= 360;
             }
 
-            float diff = maxUpAndDown * Mathf.Sin(angle * toDegrees);
+            float diff = maxUpAndDown * Mathf.Sin(angle * toRadians);
 
             // Alpha is not passed and so becomes 1, whatever the image's original alpha.
             _img.color = new Color(_beginColor.r + diff, _beginColor.g + diff, _beginColor.b + diff);

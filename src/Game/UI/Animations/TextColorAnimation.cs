@@ -18,7 +18,7 @@ namespace Assets.Game.UI.Animations
             _beginColor = _text.color;
         }
 
-        private float toDegrees = Mathf.Deg2Rad;
+        private float toRadians = Mathf.Deg2Rad;
         void Update()
         {
             angle += Speed * Time.deltaTime;
@@ -30,7 +30,7 @@ namespace Assets.Game.UI.Animations
             // Maps the sine from -1..1 into 0..1, then line 35 squeezes it into MinUpAndDown..1;
             // with 0.9 the alpha pulses between 0.9 and 1. Only alpha changes, RGB stays as
             // captured in Start.
-            float value = (1 + Mathf.Sin(angle * toDegrees)) / 2;
+            float value = (1 + Mathf.Sin(angle * toRadians)) / 2;
             value = MinUpAndDown + value * (1f - MinUpAndDown);
             _text.color = new Color(_beginColor.r, _beginColor.g, _beginColor.b, value);
         }
