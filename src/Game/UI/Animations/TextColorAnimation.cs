@@ -27,7 +27,7 @@ namespace Assets.Game.UI.Animations
             {
                 angle -= 360f;
             }
-            // Maps the sine from -1..1 into 0..1, then line 35 squeezes it into MinUpAndDown..1;
+            // Maps the sine from -1..1 into 0..1, then the next line squeezes it into MinUpAndDown..1;
             // with 0.9 the alpha pulses between 0.9 and 1. Only alpha changes, RGB stays as
             // captured in Start.
             float value = (1 + Mathf.Sin(angle * toRadians)) / 2;

@@ -100,7 +100,7 @@ namespace Assets.Game.UI.Controls
             }
 
             // Set straight away, so another change arriving mid-animation measures its rise from
-            // the new total; the animation callback at line 764 then overwrites it with each step.
+            // the new total; the animation callback then overwrites it with each step.
             _prevValue = currentValue;
         }
 

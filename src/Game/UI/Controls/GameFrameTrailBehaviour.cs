@@ -34,7 +34,7 @@ namespace Assets.Game.UI.Controls
             var nextPoint = _points[_currentPointIndex + 1].position;
 
             // Legs shown with the first sprite aim 10 units below the point and start 10 above it
-            // (line 392), so those legs run vertically offset from the second-sprite legs.
+            // (in TrackNextPoint), so those legs run vertically offset from the second-sprite legs.
             if (!_isNextSprite)
             {
                 nextPoint -= _yOffset;
