@@ -37,12 +37,12 @@ namespace Assets.Game.UI.Controls
 
         private void Update()
         {
-            double millisecond = (DateTime.Now - _startTime).TotalSeconds;
+            double elapsedSeconds = (DateTime.Now - _startTime).TotalSeconds;
 
             // At most one step per frame: the first frame shows 7, each further elapsed second
             // lowers it, and past seven seconds it shows 0, the count reaches 8 and the button
             // hides.
-            if (millisecond > _currentSecond)
+            if (elapsedSeconds > _currentSecond)
             {
                 _text.text = $"{MaxSecond - _currentSecond}";
                 _currentSecond++;
