@@ -183,10 +183,10 @@ namespace Assets.Game.UI.Controls
             else
             {
                 var pokemon = DataBase.GetPokemons().GetById(_type);
-                var q = pageStarsCount < _needStarsCount;
+                var isLocked = pageStarsCount < _needStarsCount;
                 this._hiddenPokemonImg.sprite = SpriteAccess.GetSprite(pokemon.Sprite);
                 this._starsCountText.text = GlobalTool.GetStarsText(pageStarsCount, _needStarsCount);
-                if (q)
+                if (isLocked)
                 {
                     this._hiddenPokemonImg.color = Color.black;
                 }
@@ -209,7 +209,7 @@ namespace Assets.Game.UI.Controls
                 {
                     this._hiddenPokemonImg.color = Color.white;
                 }
-                this._questionImage.gameObject.SetActive(q);
+                this._questionImage.gameObject.SetActive(isLocked);
             }
         }
 
