@@ -137,11 +137,10 @@ namespace Assets.Game.UI.Controls
                 return;
             if (this._type == PokemonType.None)
             {
-                var starsCount = pageStarsCount;
-                this._starsCountText.text = GlobalTool.GetStarsText(starsCount, _needStarsCount);
+                this._starsCountText.text = GlobalTool.GetStarsText(pageStarsCount, _needStarsCount);
 
                 // The chest can be clicked only once the page has reached its star goal.
-                if (starsCount >= _needStarsCount)
+                if (pageStarsCount >= _needStarsCount)
                 {
                     this._chestBtn.interactable = true;
                 }
@@ -153,7 +152,7 @@ namespace Assets.Game.UI.Controls
                 switch (PokemonTool.GetPageState(this._page))
                 {
                     case Tools.PokemonPageState.Fail:
-                        if (starsCount < _needStarsCount)
+                        if (pageStarsCount < _needStarsCount)
                         {
                             this._openChestAnim.Reset();
                         }
