@@ -81,8 +81,8 @@ namespace Assets.Game.UI.Controls
 
             for (int i = 0; i < AlphaTexts.Length; i++)
             {
-                var image = AlphaTexts[i];
-                image.color = new Color(image.color.r, image.color.g, image.color.b, alpha);
+                var text = AlphaTexts[i];
+                text.color = new Color(text.color.r, text.color.g, text.color.b, alpha);
             }
         }
 
