@@ -72,13 +72,13 @@ namespace Assets.Game.UI.Controls
                     return this._trails[i];
             }
 
-            var tr = new GameObject();
-            tr.AddComponent<GameFrameTrailBehaviour>();
-            tr.AddComponent<SpriteRenderer>();
-            tr.transform.parent = _parentTr;
-            this._trails.Add(tr);
+            var trail = new GameObject();
+            trail.AddComponent<GameFrameTrailBehaviour>();
+            trail.AddComponent<SpriteRenderer>();
+            trail.transform.parent = _parentTr;
+            this._trails.Add(trail);
 
-            return tr;
+            return trail;
         }
     }
 }
