@@ -85,8 +85,8 @@ namespace Assets.Game.UI.Controls
 
             // Restored fill is set directly so a loaded game does not replay the fill animation
             // from empty.
-            var additionalScore = Score.GetValue() / MaxScore.GetValue();
-            ProgressValue.fillAmount = additionalScore;
+            var fillTarget = Score.GetValue() / MaxScore.GetValue();
+            ProgressValue.fillAmount = fillTarget;
 
             // Appending zero only redraws the score text with the restored values.
             AppendScore(0);
@@ -316,15 +316,15 @@ namespace Assets.Game.UI.Controls
                 }
             }
 
-            var additionalScore = Score.GetValue() / MaxScore.GetValue();
+            var fillTarget = Score.GetValue() / MaxScore.GetValue();
             // The fill only grows toward the target at 0.3 per second, then is clamped to it; a
             // score that drops is applied at once by the clamp.
-            if (ProgressValue.fillAmount != additionalScore)
+            if (ProgressValue.fillAmount != fillTarget)
             {
                 ProgressValue.fillAmount += Time.deltaTime * 0.3f;
-                if (ProgressValue.fillAmount > additionalScore)
+                if (ProgressValue.fillAmount > fillTarget)
                 {
-                    ProgressValue.fillAmount = additionalScore;
+                    ProgressValue.fillAmount = fillTarget;
                 }
                 // Stars light up as the animated fill passes them, not when the score changes.
                 RefreshStarsColor(ProgressValue.fillAmount * MaxScore.GetValue());
