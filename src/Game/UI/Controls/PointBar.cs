@@ -222,17 +222,17 @@ namespace Assets.Game.UI.Controls
         void RefreshTime()
         {
             TimeText.text = QuestPrefs.GetMinutesTime(Seconds);
-            var tmpColor = TimeColorNormal;
+            var color = TimeColorNormal;
             // The bonus-time colour takes priority over the under-10-seconds red.
             if (_isAdditionalTime)
             {
-                tmpColor = TimeColorMargenta;
+                color = TimeColorMargenta;
             }
             else if (Seconds < 10)
             {
-                tmpColor = TimeColorRed;
+                color = TimeColorRed;
             }
-            TimeText.color = tmpColor;
+            TimeText.color = color;
 
 
         }
