@@ -15,7 +15,7 @@ namespace Assets.Game.UI.Controls
         public bool IsChangeDirection, SetRandomRotation;
 
         private float _speedDirection;
-        private DateTime _dt;
+        private DateTime _directionChangedTime;
 
         void Start()
         {
@@ -45,14 +45,14 @@ namespace Assets.Game.UI.Controls
                 _speedDirection = -1;
             }
 
-            _dt = DateTime.Now;
+            _directionChangedTime = DateTime.Now;
         }
 
         void Update()
         {
             if (IsChangeDirection)
             {
-                if ((DateTime.Now - _dt).TotalSeconds > 5)
+                if ((DateTime.Now - _directionChangedTime).TotalSeconds > 5)
                 {
                     ChangeDirection();
                 }
