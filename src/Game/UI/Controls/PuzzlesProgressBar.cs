@@ -106,14 +106,14 @@ namespace Assets.Game.UI.Controls
         void OnFloatValueChanged(float currentValue)
         {
             _currentValue = currentValue;
-            // w is the empty fraction. For example, 3 of 10 gives 0.7, and the value image is
+            // The empty fraction. For example, 3 of 10 gives 0.7, and the value image is
             // shrunk from the right by 70% of the bar width.
-            var w = _maxValue < 0 ? 0 : 1 - Mathf.Min(1, _currentValue / _maxValue);
+            var emptyFraction = _maxValue < 0 ? 0 : 1 - Mathf.Min(1, _currentValue / _maxValue);
 
-            ValueTr.offsetMax = new Vector2(w * Tr.rect.width * -1, 0);
+            ValueTr.offsetMax = new Vector2(emptyFraction * Tr.rect.width * -1, 0);
 
             // Green while animating or when full; blue for a static partial bar.
-            if (w == 0 || _isManualChangeValue == false)
+            if (emptyFraction == 0 || _isManualChangeValue == false)
             {
                 ValueImage.color = Tools.GlobalTool.ConvertToColor(0, 158, 12);
                 BackImg.color = Tools.GlobalTool.ConvertToColor(0, 99, 29);
