@@ -62,8 +62,8 @@ namespace Assets.Game.UI.Controls.Animations
             if (enabled)
                 return;
 
-            _beginPlayTime = DateTime.Now.Ticks + delay * 10000L;
-            _endPlayTime = DateTime.Now.Ticks + time * 10000L + delay * 10000L;
+            _beginPlayTime = DateTime.Now.Ticks + delay * TimeSpan.TicksPerMillisecond;
+            _endPlayTime = DateTime.Now.Ticks + time * TimeSpan.TicksPerMillisecond + delay * TimeSpan.TicksPerMillisecond;
             enabled = true;
         }
 
