@@ -47,7 +47,7 @@ namespace Assets.Game.UI.Controls.Pokemons
             PriceValueText.enabled = true;
             TitleText.text = TranslateHelper.GetTextValue(CurrencyTool.GetCurrencyName(item.Type));
             CurrencyImg.sprite = SpriteAccess.GetSprite(CurrencyTool.GetCurrencySpriteType(item.Type));
-            PriceValueText.text = ((int)item.Value).ToString();
+            PriceValueText.text = item.Value.ToString();
             // Showing a currency reward also adds it to the player; calling this twice grants the
             // reward twice.
             CurrencyTool.AppendCurrency(affilation, item.Type, item.Value, 0.5f, true);
