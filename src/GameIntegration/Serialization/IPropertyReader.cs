@@ -13,7 +13,7 @@ namespace Assets.GameIntegration.Serialization
 	{
 		int[] ReadIntArray(byte propertyIndex);
 
-		bool[] ReadBoolArraypu(byte propertyIndex);
+		bool[] ReadBoolArray(byte propertyIndex);
 
 		string[] ReadStringArray(byte propertyIndex);
 

@@ -131,7 +131,7 @@ namespace Assets.GameIntegration.Serialization
             return values;
         }
 
-        public bool[] ReadBoolArraypu(byte propertyIndex)
+        public bool[] ReadBoolArray(byte propertyIndex)
         {
             if (!CheckPropertyIndex(propertyIndex)) return null;
             int length = _reader.ReadInt32();

@@ -63,7 +63,7 @@ namespace Assets.GameIntegration.Serialization
             throw new NotSupportedException();
         }
 
-        public bool[] ReadBoolArraypu(byte propertyIndex)
+        public bool[] ReadBoolArray(byte propertyIndex)
         {
             throw new NotSupportedException();
         }
