@@ -20,17 +20,17 @@ namespace Assets.GameIntegration.Core
         /// </summary>
         public int CompareTo(SortItem other)
         {
-            string list1 = Row[_columnIndex];
-            string list2 = other.Row[_columnIndex];
-            bool list1IsNull = string.IsNullOrEmpty(list1);
-            bool list2IsNull = string.IsNullOrEmpty(list2);
-            if (list1IsNull || list2IsNull)
+            string cell = Row[_columnIndex];
+            string otherCell = other.Row[_columnIndex];
+            bool cellIsEmpty = string.IsNullOrEmpty(cell);
+            bool otherCellIsEmpty = string.IsNullOrEmpty(otherCell);
+            if (cellIsEmpty || otherCellIsEmpty)
             {
-                if (list1IsNull && list2IsNull)
+                if (cellIsEmpty && otherCellIsEmpty)
                 {
                     return 0;
                 }
-                if (list1IsNull)
+                if (cellIsEmpty)
                 {
                     return -1;
                 }
@@ -47,9 +47,9 @@ namespace Assets.GameIntegration.Core
                     // Every integer type is parsed as Int32: text that is not a number throws
                     // FormatException, and UInt32 values above int.MaxValue throw
                     // OverflowException.
-                    return Convert.ToInt32(list1).CompareTo(Convert.ToInt32(list2));
+                    return Convert.ToInt32(cell).CompareTo(Convert.ToInt32(otherCell));
                 case TypeCode.String:
-                    return list1.CompareTo(list2);
+                    return cell.CompareTo(otherCell);
             }
             // Other column types throw, but only once two filled cells are compared.
             throw new NotSupportedException(_typeCode.ToString());
