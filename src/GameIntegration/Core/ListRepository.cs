@@ -18,13 +18,13 @@ namespace Assets.GameIntegration.Core
             {
                 T value = values[i];
                 TKey key = func(value);
-                List<T> tempList;
-                if (!_dict.TryGetValue(key, out tempList))
+                List<T> group;
+                if (!_dict.TryGetValue(key, out group))
                 {
-                    tempList = new List<T>();
-                    _dict.Add(key, tempList);
+                    group = new List<T>();
+                    _dict.Add(key, group);
                 }
-                tempList.Add(value);
+                group.Add(value);
             }
         }
 

@@ -32,15 +32,15 @@ namespace Assets.GameIntegration.Core
         public Table OrderBy(string columnName, Type columnType)
         {
             int index = GetColumnIndex(columnName);
-            List<SortItem> tempList = new List<SortItem>();
+            List<SortItem> sortItems = new List<SortItem>();
             for (int i = 0; i < Rows.Count; i++)
             {
-                tempList.Add(new SortItem(Rows[i], index, columnType));
+                sortItems.Add(new SortItem(Rows[i], index, columnType));
             }
-            tempList.Sort();
+            sortItems.Sort();
             for (int i = 0; i < Rows.Count; i++)
             {
-                Rows[i] = tempList[i].Row;
+                Rows[i] = sortItems[i].Row;
             }
             return this;
         }
@@ -106,20 +106,20 @@ namespace Assets.GameIntegration.Core
             for (int col = 0; col < Columns.Count; col++)
             {
                 //hader
-                int maxString = Columns[col].Name.Length;
+                int maxLength = Columns[col].Name.Length;
                 //rows
                 for (int row = 0; row < Rows.Count; row++)
                 {
                     int length = (Rows[row][col] ?? string.Empty).Length;
-                    if (length > maxString)
+                    if (length > maxLength)
                     {
-                        maxString = length;
+                        maxLength = length;
                     }
                 }
 
                 // Column width in 9-character tab stops, past the longest value: 20 gives 3, and
                 // 18 gives 3 too, so a tab always follows it.
-                segmentsCounts.Add(Mathf.FloorToInt(maxString / 9f) + 1);
+                segmentsCounts.Add(Mathf.FloorToInt(maxLength / 9f) + 1);
             }
 
             StringBuilder builder = new StringBuilder();
