@@ -217,9 +217,9 @@ namespace Assets.GameIntegration.Serialization
             {
                 for (int j = 0; j < width; j++)
                 {
-                    T val = new T();
-                    val.Read(this);
-                    buffer[j, i] = val;
+                    T item = new T();
+                    item.Read(this);
+                    buffer[j, i] = item;
                 }
             }
             return buffer;
@@ -283,9 +283,9 @@ namespace Assets.GameIntegration.Serialization
             List<ISerialize> list = new List<ISerialize>();
             for (int i = 0; i < length; i++)
             {
-                ISerialize val = (ISerialize)Activator.CreateInstance(type);
-                val.Read(this);
-                list.Add(val);
+                ISerialize item = (ISerialize)Activator.CreateInstance(type);
+                item.Read(this);
+                list.Add(item);
             }
             return list;
         }
@@ -297,9 +297,9 @@ namespace Assets.GameIntegration.Serialization
             List<T> list = new List<T>();
             for (int i = 0; i < length; i++)
             {
-                T val = new T();
-                val.Read(this);
-                list.Add(val);
+                T item = new T();
+                item.Read(this);
+                list.Add(item);
             }
             return list;
         }

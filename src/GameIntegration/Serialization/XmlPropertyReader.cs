@@ -36,9 +36,9 @@ namespace Assets.GameIntegration.Serialization
             for (int i = 0; i < _parents.Count; i++)
             {
                 _currentValues = _parents[i].ChildNodes;
-                T val = new T();
-                val.Read(this);
-                list.Add(val);
+                T item = new T();
+                item.Read(this);
+                list.Add(item);
             }
             return list;
         }
