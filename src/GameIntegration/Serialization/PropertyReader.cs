@@ -126,7 +126,7 @@ namespace Assets.GameIntegration.Serialization
             int[] values = new int[length];
             for (int i = 0; i < length; i++)
             {
-                values[i] = (_reader.ReadInt32());
+                values[i] = _reader.ReadInt32();
             }
             return values;
         }
@@ -139,7 +139,7 @@ namespace Assets.GameIntegration.Serialization
             bool[] values = new bool[length];
             for (int i = 0; i < length; i++)
             {
-                values[i] = (_reader.ReadBoolean());
+                values[i] = _reader.ReadBoolean();
             }
             return values;
         }
@@ -183,7 +183,7 @@ namespace Assets.GameIntegration.Serialization
             byte[] values = new byte[length];
             for (int i = 0; i < length; i++)
             {
-                values[i] = (_reader.ReadByte());
+                values[i] = _reader.ReadByte();
             }
             return values;
         }

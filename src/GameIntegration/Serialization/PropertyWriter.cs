@@ -178,7 +178,7 @@ namespace Assets.GameIntegration.Serialization
             _writer.Write(values.Count);
             for (int i = 0; i < values.Count; i++)
             {
-                _writer.Write((string)values[i]);
+                _writer.Write(values[i]);
             }
         }
     }
