@@ -17,7 +17,7 @@ namespace Assets.GameIntegration.GoogleSheets
 
         public DataBaseTable[] Tables;
 
-        public List<T> LoadData<T>() where T : Assets.GameIntegration.Serialization.ISerialize, new()
+        public List<T> LoadData<T>() where T : ISerialize, new()
         {
             // The match uses the type's simple name without its namespace, so TableName must equal
             // typeof(T).Name.

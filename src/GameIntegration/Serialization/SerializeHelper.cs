@@ -31,7 +31,7 @@ namespace Assets.GameIntegration.Serialization
         public static List<T> DeSerialize<T>(byte[] bytes)
             where T : ISerialize, new()
         {
-            IPropertyReader reader = new Assets.GameIntegration.Serialization.PropertyReader(typeof(T), bytes, true);
+            IPropertyReader reader = new PropertyReader(typeof(T), bytes, true);
             List<T> list = reader.ReadList<T>(0);
 
             reader.CheckErrors();
@@ -45,7 +45,7 @@ namespace Assets.GameIntegration.Serialization
 
         public static List<ISerialize> DeSerialize(Type type, byte[] bytes)
         {
-            IPropertyReader reader = new Assets.GameIntegration.Serialization.PropertyReader(type, bytes, true);
+            IPropertyReader reader = new PropertyReader(type, bytes, true);
             List<ISerialize> list = reader.ReadList(type, 0);
 
             reader.CheckErrors();
