@@ -21,13 +21,13 @@ namespace Assets.GameIntegration.Serialization
                 _properties.Add((byte)i, fields[i].Name);
             }
         }
-        public void WriteBeginElement(string propertyType)
+        public void WriteBeginElement(string elementName)
         {
-            _writer.AppendFormat("<{0}>", propertyType);
+            _writer.AppendFormat("<{0}>", elementName);
         }
-        public void WriteEndElement(string propertyType)
+        public void WriteEndElement(string elementName)
         {
-            _writer.AppendFormat("</{0}>", propertyType);
+            _writer.AppendFormat("</{0}>", elementName);
         }
         private void WriteValue(string value)
         {
