@@ -11,9 +11,9 @@ namespace Assets.GameIntegration.Serialization
             writer.Write<T>(0, value);
             return writer.ToArray();
         }
-        public static T Clone<T>(T obj) where T : ISerialize, new()
+        public static T Clone<T>(T value) where T : ISerialize, new()
         {
-            byte[] bytes = Serialize(obj);
+            byte[] bytes = Serialize(value);
             return DeSerializeOne<T>(bytes);
         }
         public static byte[] Serialize<T>(List<T> values) where T : ISerialize
