@@ -21,7 +21,7 @@ namespace Assets.Game.Tools
     /// </summary>
     public static class GamePrefs
     {
-        public const int PageCount = 16;
+        public const int LevelsPerPage = 16;
         private const int CheckGameCount = 5;
         public const ushort LevelCount = 30000;
         private const string LevelsKey = "Levels";
@@ -37,7 +37,7 @@ namespace Assets.Game.Tools
         private static RandomPercent _typesRandom = new RandomPercent(1, 4);
         private static RandomPercent _timeRandom = new RandomPercent(1, 3);
 
-        private static ArrayPrefs<float> _scoresAverages = new ArrayPrefs<float>("ScoresAverages", PageCount, 0);
+        private static ArrayPrefs<float> _scoresAverages = new ArrayPrefs<float>("ScoresAverages", LevelsPerPage, 0);
 
         private static bool? _isNewPlayer = null;
 
@@ -327,9 +327,9 @@ namespace Assets.Game.Tools
         {
             float min = 5;
             float coeff = 0.7f;
-            // PageCount is 16, so every index below 16 returns 15 here. The later "< 15" branch
+            // LevelsPerPage is 16, so every index below 16 returns 15 here. The later "< 15" branch
             // can never be reached, and coeff stays 0.7 for all other indices.
-            if (levelIndex < PageCount)
+            if (levelIndex < LevelsPerPage)
             {
                 return 15;
             }
@@ -447,7 +447,7 @@ namespace Assets.Game.Tools
                 float secondsPerScore = (float)livedSeconds / scores;
                 // One slot per level position within a page, so there are 16 rolling samples that
                 // GetTimeSeconds averages.
-                _scoresAverages.SetValue(levelIndex % PageCount, Math.Min(0.55f, Math.Max(0.25f, secondsPerScore)));
+                _scoresAverages.SetValue(levelIndex % LevelsPerPage, Math.Min(0.55f, Math.Max(0.25f, secondsPerScore)));
             }
         }
 
@@ -718,7 +718,7 @@ namespace Assets.Game.Tools
                 CurrencyTool.Currency.SetValue(CurrencyType.Multy, ObscuredPrefs.GetInt("MultyCount", 3));
                 CurrencyTool.Currency.SetValue(CurrencyType.Electro, ObscuredPrefs.GetInt("ElectroBombCount", 3));
 
-                ObscuredPrefs.SetInt("BeginPokemonPage", GetFirstNotPlayedLevel(GetLevels()) / PageCount);
+                ObscuredPrefs.SetInt("BeginPokemonPage", GetFirstNotPlayedLevel(GetLevels()) / LevelsPerPage);
                 ObscuredPrefs.SetBool("IsPokemonProcessed", true);
                 ObscuredPrefs.Save();
                 if (BeginPokemonPage != 0)
@@ -740,7 +740,7 @@ namespace Assets.Game.Tools
                 for (int i = 0; i < 48; i++)
                 {
                     var score = scores[i];
-                    if (i < PageCount)
+                    if (i < LevelsPerPage)
                         score = Convert.ToInt32(score * 0.65d);
                     else if (i < 32)
                         score = Convert.ToInt32(score * 0.75d);
@@ -872,7 +872,7 @@ namespace Assets.Game.Tools
                 NeedStarsInfo.LastWinStarsCount = lastAdd;
                 levels[levelIndex] = starsCount;
                 SetLevels(levels);
-                if (levelIndex % PageCount == 0)
+                if (levelIndex % LevelsPerPage == 0)
                 {
                     ResetModifierPercent();
                 }
@@ -924,7 +924,7 @@ namespace Assets.Game.Tools
             int count = 0;
             // Reads 16 entries from pageIndex*16, so pageIndex must be below 1875 for the
             // 30000-byte array.
-            for (int i = pageIndex * PageCount; i < (pageIndex + 1) * PageCount; i++)
+            for (int i = pageIndex * LevelsPerPage; i < (pageIndex + 1) * LevelsPerPage; i++)
             {
                 count += levels[i];
             }
@@ -948,7 +948,7 @@ namespace Assets.Game.Tools
         {
             // Within the first 17 indices, only 15 is timed. Above that, a sine-based hash marks
             // about a quarter of levels.
-            if (levelIndex <= PageCount)
+            if (levelIndex <= LevelsPerPage)
             {
                 return levelIndex == 15;
             }

@@ -687,7 +687,7 @@ namespace Assets.Game.Tools
             if (levels == null)
                 levels = GamePrefs.GetLevels();
             if (pageIndex == -1)
-                pageIndex = GamePrefs.GetFirstNotPlayedLevel(levels) / GamePrefs.PageCount;
+                pageIndex = GamePrefs.GetFirstNotPlayedLevel(levels) / GamePrefs.LevelsPerPage;
 
             CheckPokemonStages(levels);
 
@@ -702,7 +702,7 @@ namespace Assets.Game.Tools
                 // Page helpers list a one-based level (in steps of 16) that is turned into a page
                 // index offset by BeginPokemonPage. The list is expected in ascending order,
                 // because the loop stops at the first page past pageIndex.
-                int currentPage = (page.Stage / GamePrefs.PageCount - 1) + beginInnerPage;
+                int currentPage = (page.Stage / GamePrefs.LevelsPerPage - 1) + beginInnerPage;
                 if (currentPage > pageIndex)
                 {
                     break;

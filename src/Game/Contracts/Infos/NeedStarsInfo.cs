@@ -53,8 +53,8 @@ namespace Assets.Game.Contracts.Infos
         {
             NeedStarsInfo info = new NeedStarsInfo()
             {
-                LevelFromIndex = page * GamePrefs.PageCount,
-                LevelToIndex = (page + 1) * GamePrefs.PageCount,
+                LevelFromIndex = page * GamePrefs.LevelsPerPage,
+                LevelToIndex = (page + 1) * GamePrefs.LevelsPerPage,
                 NeedStarsCount = needStarsCount
             };
             SetStars(info);

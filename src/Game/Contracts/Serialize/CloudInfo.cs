@@ -71,9 +71,9 @@ namespace Assets.Game.Contracts.Serialize
                 levels[i] = info.Levels[i];
                 // Every 16th level begins a page; its page is opened and checked with the levels
                 // copied so far.
-                if (i % GamePrefs.PageCount == 0)
+                if (i % GamePrefs.LevelsPerPage == 0)
                 {
-                    int page = i / GamePrefs.PageCount;
+                    int page = i / GamePrefs.LevelsPerPage;
                     PokemonTool.SetPageAsOpened(page);
                     PokemonTool.CheckPokemonsPage(page, levels);
                 }

@@ -82,7 +82,7 @@ namespace Assets.Game.UI.Frames
         {
             // This is the first level of the next page, for example page 2 gives 16 * 3 = 48.
             // Recording a win on it moves the first-not-played level past the current page.
-            int lvlNumber = GamePrefs.PageCount * (_currentPage + 1);
+            int lvlNumber = GamePrefs.LevelsPerPage * (_currentPage + 1);
             GamePrefs.SelectedLevel = lvlNumber;
             GamePrefs.OnWinGame(GamePrefs.SelectedLevel, 1);
             BallContainer.Instanse.BeginGame(false);

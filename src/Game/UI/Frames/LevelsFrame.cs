@@ -101,7 +101,7 @@ namespace Assets.Game.UI.Frames
                 _selectedLevelIndex = savedGame.LevelIndex;
 
             // Integer division gives the page, for example level index 37 is on page 2.
-            _pageIndex = (_selectedLevelIndex / GamePrefs.PageCount);
+            _pageIndex = (_selectedLevelIndex / GamePrefs.LevelsPerPage);
 
             CheckCurrentLevel();
             GooglePlayServicesHelper.AutoSave();
@@ -135,7 +135,7 @@ namespace Assets.Game.UI.Frames
 
             for (int i = 0; i < _items.Count; i++)
             {
-                var index = i + _pageIndex * GamePrefs.PageCount;
+                var index = i + _pageIndex * GamePrefs.LevelsPerPage;
                 LevelControl item = _items[i];
                 var levelState = _levels[index];
 
@@ -188,7 +188,7 @@ namespace Assets.Game.UI.Frames
             // 48 is the maximum number of stars on a page: 16 levels at 3 stars each.
             var maxPageStars = 48;
 
-            var notPlayedPageIndex = notPlayedLevel / GamePrefs.PageCount;
+            var notPlayedPageIndex = notPlayedLevel / GamePrefs.LevelsPerPage;
             // Any page at or beyond the first unplayed level's page is locked for moving right.
             _isBlockedLevel = notPlayedPageIndex <= _pageIndex;
             if (_isBlockedLevel)
@@ -222,7 +222,7 @@ namespace Assets.Game.UI.Frames
 
             StarsCountText.gameObject.SetActive(isGone);
             // Shows a 1-based range, for example page 0 reads "1 - 16".
-            PageText.text = string.Format("{0} - {1}", _pageIndex * GamePrefs.PageCount + 1, (_pageIndex + 1) * GamePrefs.PageCount);
+            PageText.text = string.Format("{0} - {1}", _pageIndex * GamePrefs.LevelsPerPage + 1, (_pageIndex + 1) * GamePrefs.LevelsPerPage);
         }
 
         public override void OnButtonClick(Button button)
@@ -256,7 +256,7 @@ namespace Assets.Game.UI.Frames
                     // Page 1874 is a hard ceiling. The next clamp allows at most one page past the
                     // first unplayed level's page.
                     _pageIndex = Math.Min(1874, _pageIndex);
-                    _pageIndex = Math.Min(_pageIndex, GamePrefs.GetFirstNotPlayedLevel(_levels) / GamePrefs.PageCount + 1);
+                    _pageIndex = Math.Min(_pageIndex, GamePrefs.GetFirstNotPlayedLevel(_levels) / GamePrefs.LevelsPerPage + 1);
                     CheckCurrentLevel();
                     break;
                 case "LeftButton":

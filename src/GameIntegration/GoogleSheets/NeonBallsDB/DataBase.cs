@@ -78,7 +78,7 @@ namespace Assets.GameIntegration.GoogleSheets.NeonBallsDB
             if (_pokemonStages == null)
             {
                 _pokemonStages =
-                    new KeyRepository<PokemonContract, int>(GetPokemons().GetValues().Where(p => p.Stage % GamePrefs.PageCount != 0),
+                    new KeyRepository<PokemonContract, int>(GetPokemons().GetValues().Where(p => p.Stage % GamePrefs.LevelsPerPage != 0),
                         p => p.Stage);
             }
 
@@ -96,7 +96,7 @@ namespace Assets.GameIntegration.GoogleSheets.NeonBallsDB
             if (_pokemonPages == null)
             {
                 _pokemonPages =
-                    new KeyRepository<PokemonContract, int>(GetPokemons().GetValues().Where(p => p.Stage % GamePrefs.PageCount == 0),
+                    new KeyRepository<PokemonContract, int>(GetPokemons().GetValues().Where(p => p.Stage % GamePrefs.LevelsPerPage == 0),
                         p => p.Stage);
             }
 
