@@ -86,10 +86,10 @@ public class StarsBlinkEffect : MonoBehaviour
         }
 
         
-        // One blink period is split into on and off parts; with defaults 0.5/6 ≈ 0.083 s, 40% off
-        // ≈ 0.033 s, 60% on ≈ 0.05 s.
-        float delta = DisableTimeInterval / DisableFrequency * DisableFrequencyPercent;
-        float tetha = delta / DisableFrequencyPercent * (1 - DisableFrequencyPercent);
+        // One blink period is split into on and off parts; with defaults 0.5/6 ≈ 0.083 s, 40% on
+        // ≈ 0.033 s, 60% off ≈ 0.05 s.
+        float onTime = DisableTimeInterval / DisableFrequency * DisableFrequencyPercent;
+        float offTime = onTime / DisableFrequencyPercent * (1 - DisableFrequencyPercent);
 
         float timer = 0;
 
@@ -102,15 +102,15 @@ public class StarsBlinkEffect : MonoBehaviour
 
 			while (timer < DisableTimeInterval)
             {
-                yield return new WaitForSeconds(delta);
+                yield return new WaitForSeconds(onTime);
                 StarsCollection[index].sprite = DisabledStarSprite;
-                yield return new WaitForSeconds(tetha);
+                yield return new WaitForSeconds(offTime);
                 StarsCollection[index].sprite = EnabledStarSprite;
-                timer += delta + tetha;
+                timer += onTime + offTime;
             }
         }
 
-        yield return new WaitForSeconds(delta);
+        yield return new WaitForSeconds(onTime);
 
 		if (_result == 3)
 		{
