@@ -90,14 +90,14 @@ namespace Assets.Game.UI.Controls.Pokemons
             _openPokemonButton.interactable = info.Type != PokemonType.None;
 
             _info = info;
-            var discount = 0;
+            var discountHeight = 0;
             if (_info.Price != null && _info.Price.Discount > 0)
             {
                 DiscountBack.gameObject.SetActive(true);
                 DiscountText.text = string.Format("{0}%", _info.Price.Discount);
                 // The discount badge and old price add 40 to the popup height: 430/470 for
                 // currency, 500/540 for characters.
-                discount += 40;
+                discountHeight += 40;
 
 
                 OldPriceText.gameObject.SetActive(true);
@@ -111,7 +111,7 @@ namespace Assets.Game.UI.Controls.Pokemons
 
             if (_info.Type == PokemonType.None)
             {
-                Rect.sizeDelta = new Vector2(Rect.sizeDelta.x, 430 + discount);
+                Rect.sizeDelta = new Vector2(Rect.sizeDelta.x, 430 + discountHeight);
                 TitleText.text = CurrencyTool.GetCurrencyString(_info.GetPrice.Type, _info.GetPrice.CalcValue());
                 PokemonImg.sprite = SpriteAccess.GetSprite(_info.Sprite);
                 PuzzlesCountText.text = string.Empty;
@@ -120,7 +120,7 @@ namespace Assets.Game.UI.Controls.Pokemons
             }
             else
             {
-                Rect.sizeDelta = new Vector2(Rect.sizeDelta.x, 500 + discount);
+                Rect.sizeDelta = new Vector2(Rect.sizeDelta.x, 500 + discountHeight);
                 var contract = DataBase.GetPokemons().GetById(info.Type);
                 TitleText.text = TranslateHelper.GetTextValue(contract.Name);
                 PokemonImg.sprite = SpriteAccess.GetSprite(contract.Sprite);
